@@ -1,0 +1,23 @@
+using System;
+using System.Reflection;
+
+namespace Yuyuko
+{
+    public class PluginLoader
+    {
+        /// <summary>
+        /// Loads by assembly name and checks the type before creating it. An unknown class name
+        /// gives a null type, which fails in IsAssignableFrom.
+        /// </summary>
+        public static object LoadPlugin(string assemblyName, string className, Type pluginType)
+        {
+            Assembly a = Assembly.Load(assemblyName);
+            Type type = a.GetType(className);
+            if (!pluginType.IsAssignableFrom(type))
+                throw new Exception( string.Format( "Type {0} is not derived from {1}!", type.Name, pluginType.Name ) );
+            // Creation ignores case here, while GetType above matched case-sensitively.
+            object result = a.CreateInstance(className, true);
+            return result;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+namespace Yuyuko.Properties {
+
+
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "8.0.0" +
+            ".0")]
+    internal sealed class Settings : global::System.Configuration.ApplicationSettingsBase {
+
+        /// <summary>
+        /// The single shared instance is wrapped by ApplicationSettingsBase.Synchronized, so reads
+        /// and writes through Default are serialised across threads.
+        /// </summary>
+        private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
+
+        public Settings() {
+        }
+
+        public static Settings Default {
+            get {
+                return defaultInstance;
+            }
+        }
+    }
+}

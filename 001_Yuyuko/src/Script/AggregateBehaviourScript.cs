@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+
+namespace Yuyuko.Script
+{
+    class AggregateBehaviourScript : ActionScript
+    {
+        private List<ActionScript> _behaviours;
+        public List<ActionScript> Behaviours
+        {
+            get { return _behaviours; }
+        }
+
+        protected AggregateBehaviourScript()
+        {
+            _behaviours = new List<ActionScript>();
+        }
+
+        /// <summary>
+        /// Loads each node in order; any failure is rethrown with all the source XML joined
+        /// together, or with a null-source message when the list itself was null.
+        /// </summary>
+        public static AggregateBehaviourScript Load(List<XmlNode> source)
+        {
+            try
+            {
+                AggregateBehaviourScript abs = new AggregateBehaviourScript();
+                foreach (XmlNode x in source)
+                {
+                    // Behaviours stay in source order, so the order in the XML is the order they
+                    // appear in Behaviours.
+                    abs._behaviours.Add(ActionScript.Load(x));
+                }
+                return abs;
+            }
+            catch (Exception ex)
+            {
+                if (source != null)
+                {
+                    // Starts null; concatenating onto null in C# gives the first node's text
+                    // unchanged.
+                    string raw = null;
+                    foreach (XmlNode x in source)
+                        raw += x.OuterXml;
+
+                    throw new YuyukoXmlException(ex, raw, "Error loading AggregateBehaviourScript");
+                }
+                else
+                    throw new YuyukoXmlException(ex, null, "Source XML is null");
+            }
+        }
+
+        public override ActionFactory GetActionFactory()
+        {
+            // The factory takes this whole aggregate, so every behaviour in the list is handed to
+            // it together.
+            return new ActionFactory(this);
+        }
+    }
+}

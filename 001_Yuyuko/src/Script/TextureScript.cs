@@ -1,0 +1,53 @@
+using System;
+using System.Xml;
+using Yuyuko.Drawable;
+
+namespace Yuyuko.Script
+{
+    public class TextureScript : ScriptElement
+    {
+        public static TextureScript Load(XmlNode source)
+        {
+            try
+            {
+                TextureScript factory = new TextureScript();
+                factory.LoadScriptElement(source);
+
+                return factory;
+            }
+            catch (Exception ex)
+            {
+                if (source != null)
+                {
+                    throw new YuyukoXmlException(ex, source.OuterXml, "Error loading TextureScript");
+                }
+                else
+                {
+                    throw new YuyukoXmlException(ex, null, "Source XML is null");
+                }
+            }
+        }
+
+        /// <summary>
+        /// The name is the element's string value.
+        /// </summary>
+        public string TextureName
+        {
+            get
+            {
+                return Value.GetString();
+            }
+        }
+
+        /// <summary>
+        /// Fetched through TextureCache on every call.
+        /// </summary>
+        public Texture GetTexture()
+        {
+            Texture texture = TextureCache.GetTexture(Value.GetString());
+            return texture;
+        }
+
+
+    }
+}

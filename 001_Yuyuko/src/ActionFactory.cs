@@ -1,6 +1,5 @@
 using System;
 
-using SdlDotNet.Graphics.Sprites;
 
 using Yuyuko.Script;
 using System.Windows.Forms;

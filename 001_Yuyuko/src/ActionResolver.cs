@@ -2,7 +2,6 @@ using System;
 using Yuyuko.Actions;
 using Yuyuko.Behaviours;
 using Yuyuko.Script;
-using Yuyuko.Utility;
 
 namespace Yuyuko
 {

@@ -15,6 +15,9 @@ namespace Yuyuko
         Button3 = 2,
         Button4 = 3,
         Button5 = 4,
+        BulletX = Button1,
+        BulletZ = Button2,
+        Lock = Button3,
     }
 
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Xml;
-using SdlDotNet;
 using SdlDotNet.Audio;
 using SdlDotNet.Core;
 using SdlDotNet.Graphics;

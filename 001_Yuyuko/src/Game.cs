@@ -10,7 +10,6 @@ using Tao.OpenGl;
 
 using SdlDotNet.Core;
 using SdlDotNet.Graphics;
-using SdlDotNet.Graphics.Sprites;
 using SdlDotNet.Input;
 
 namespace Yuyuko

@@ -1,7 +1,6 @@
 using SdlDotNet.Core;
 using SdlDotNet.Audio;
 using SdlDotNet.Graphics;
-using SdlDotNet.Graphics.Primitives;
 
 using System;
 using System.Drawing;

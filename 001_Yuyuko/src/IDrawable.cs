@@ -9,6 +9,7 @@ namespace Yuyuko
 	{
 		Centre,
 		BottomLeft,
+		TopLeft,
 	}
 
 	/// <summary>

@@ -53,7 +53,7 @@ namespace Yuyuko
             // Texturing is disabled so the quad is filled with the plain colour.
             Gl.glDisable(Gl.GL_TEXTURE_2D);
             Gl.glBegin(Gl.GL_QUADS);
-            Graphics screen = GameContext.Current.Screen;
+            Rectangle screen = GameContext.Current.Screen;
 
             // y takes position.X plus width and z takes position.Y, so x..y spans horizontally and
             // z..w spans vertically.

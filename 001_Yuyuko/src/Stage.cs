@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml.Schema;
 
 using Yuyuko;
-using Yuyuko.Generators;
 using Yuyuko.Script;
 using Yuyuko.StageData;
 

@@ -4,7 +4,6 @@ using System.Xml.Schema;
 
 
 using Yuyuko;
-using Yuyuko.Generators;
 using Yuyuko.Script;
 using Yuyuko.StageData;
 

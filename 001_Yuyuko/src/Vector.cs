@@ -106,6 +106,27 @@ namespace Yuyuko
             }
         }
 
+        /// <summary>
+        /// A new vector with the other's coordinates.
+        /// </summary>
+        public Vector(Vector other)
+        {
+            CopyFrom(other);
+        }
+
+        /// <summary>
+        /// Takes the other vector's coordinates into this one.
+        /// </summary>
+        public void CopyFrom(Vector other)
+        {
+            _x = other._x;
+            _y = other._y;
+            _length = other._length;
+            _angle = other._angle;
+            _haveCartesian = other._haveCartesian;
+            _havePolar = other._havePolar;
+        }
+
         public static Vector CreateCartesian(float x, float y)
         {
             return new Vector(x, y, false);

@@ -20,6 +20,7 @@ namespace PGC
 			base.Logic(duration, time);
 
 			if(_elapsed > 2){
+				RecordScore();
 				 GameState.Current.EndState();
 				GameState.Current.EndState();
 				Vector start;
@@ -37,6 +38,7 @@ namespace PGC
 			// Control 4 skips the wait and pops both states, but leaves the player's position
 			// unchanged.
 			if(control == 4){
+				RecordScore();
 				GameState.Current.EndState();
 				GameState.Current.EndState();
 			}

@@ -3,7 +3,6 @@ using System;
 using Yuyuko;
 
 using SdlDotNet.Core;
-using SdlDotNet;
 
 using System.Drawing;
 using System.IO;

@@ -1,4 +1,3 @@
-using SdlDotNet.Graphics.Sprites;
 
 namespace Yuyuko.Effects
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using Yuyuko.Behaviours;
-using Yuyuko.Checks;
 
 namespace Yuyuko.Script
 {

@@ -3,8 +3,6 @@ using System.Xml;
 using System.Collections;
 using System.Collections.Generic;
 
-using SdlDotNet.Graphics.Primitives;
-using SdlDotNet.Graphics.Sprites;
 using SdlDotNet.Graphics;
 
 namespace Yuyuko.Script

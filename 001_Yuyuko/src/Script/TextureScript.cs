@@ -1,6 +1,6 @@
 using System;
 using System.Xml;
-using Yuyuko.Drawable;
+using Yuyuko.Drawables;
 
 namespace Yuyuko.Script
 {

@@ -222,8 +222,8 @@ namespace PGC
 					adorn.Red = ((baseColour == 1)? mainHue : altHue);
 					adorn.Green = ((baseColour == 2)? mainHue : altHue);
 					adorn.Blue = ((baseColour == 3)? mainHue : altHue);
-					// Every adornment goes in under key 1; whether repeats stack depends on Items.
-					composite.Items.Add(1, new KeyValuePair<float, ScriptElement>(1f, adorn));
+					// Each adornment goes in under its own slot's key, after the body's 0.
+					composite.Items.Add(i + 1, new KeyValuePair<float, ScriptElement>(1f, adorn));
 				}
 			}
 			return composite;

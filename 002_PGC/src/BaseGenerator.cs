@@ -540,7 +540,9 @@ namespace PGC
 
             script.Events.Add(GetStartStageEvent(numbers, text));
 
-            for (var c = 1; numbers.Remaining > interval; ++ c)
+            // The Root holds place 0 and the start event place 1, so the events from place 2 on
+            // are numbered by their place, as "previous" looks them up.
+            for (var c = 2; numbers.Remaining > interval; ++ c)
             {
                 var grade = 5 - (int)Math.Round((float)numbers.Remaining / interval);
 
@@ -553,8 +555,8 @@ namespace PGC
         public virtual StageEventScript GetStartStageEvent(NumberFeeder numbers,
                                                            TextAnalysis text)
         {
-            // Index 0 fires at start and switches to the "pgc" background before any wave.
-            var script = new StageEventScript(0);
+            // Index 1 fires at start and switches to the "pgc" background before any wave.
+            var script = new StageEventScript(1);
             var condition = new StageConditionScript();
 
             condition.Type = "timed";
@@ -586,7 +588,7 @@ namespace PGC
             var period = numbers.GetRange(5, 40) / 10f;
 
             condition.SetParameter("period", period.ToString());
-            // Every event here has index 1 or more, so its timing counts from the previous event.
+            // Every event here has index 2 or more, so its timing counts from the previous event.
             condition.SetParameter("since", index == 0 ? "start" : "previous");
 
             var random = numbers.GetNumber(4);

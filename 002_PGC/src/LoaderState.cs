@@ -14,7 +14,7 @@ namespace PGC
 		private int _texturesLoaded;
 		private bool _filesListed;
 		private bool _genStarted;
-		private IDrawable _bg  = new SimpleRectangle(800, 600, 1, 1, 1, 1);
+		private IDrawable _bg  = new SimpleRectangle(800, 600, 0, 0, 0, 1);
 		private bool _genFinished;
 
 		public LoaderState()

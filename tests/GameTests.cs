@@ -1,0 +1,177 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using PGC;
+using SdlDotNet.Graphics;
+using Tao.Sdl;
+using Xunit;
+using Yuyuko;
+
+namespace Tests
+{
+    /// <summary>
+    /// The game's jobs, played through its own loop with keys put into SDL's queue.
+    /// </summary>
+    public class GameTests
+    {
+        private const int Up = 273, Down = 274, Right = 275, Left = 276, Fire = 122, Escape = 27, F1 = 282;
+
+        /// <summary>Makes a game from the story through the loader, and waits for its menu.</summary>
+        private static void Generate(string story = "./source/The Raven.txt")
+        {
+            Screen.Run(() =>
+            {
+                global::PGC.PGC.FileName = story;
+                GameState.Current = new LoaderState();
+            });
+            Screen.WaitFor(() => GameState.Current is MenuState);
+        }
+
+        private static void StartGame()
+        {
+            Generate();
+            Screen.Press(Fire);
+            Assert.True(Screen.Run(() => GameState.Current is ShootingState));
+        }
+
+        /// <summary>A spawned enemy; a wave's spawner is one too, but cannot be hurt.</summary>
+        private static ScriptableEnemy Enemy()
+        {
+            return GameState.Current.EnemyList.OfType<ScriptableEnemy>().FirstOrDefault(e => !e.Invincible && e.Active);
+        }
+
+        private static float Counter(string name)
+        {
+            return Screen.Run(() => GameContext.Current.Counters[name]);
+        }
+
+        [Fact]
+        public void StartsInItsWindowAndGeneratesTheStoryIntoAGame()
+        {
+            Screen.WaitFor(() => GameState.Current is MenuState);
+            Assert.Equal("Compendium - The Raven.txt", Screen.Caption());
+            Assert.Equal(32, GameContext.BitDepth);
+
+            Generate();
+            Screen.Run(() =>
+            {
+                var library = GameContext.Current.Library;
+                Assert.InRange(library.Enemies.Count, 5, 15);
+                Assert.InRange(library.Bullets.Count, 5, 15);
+                Assert.True(library.Stages["pgc"].Events.Count > 2);
+                Assert.IsType<PGCPlayerEntity>(GameContext.Current.Player);
+                Assert.Equal(0, GameContext.Current.Counters["SCORE"]);
+            });
+        }
+
+        [Fact]
+        public void MenuArrowsCycleTheItemsAndFireStartsTheGame()
+        {
+            Generate();
+            Screen.Press(Left);   // START GAME -> LEAVE
+            Screen.Press(Up);     // -> CHOOSE A NEW STORY
+            Screen.Press(Down);   // -> LEAVE
+            Screen.Press(Right);  // -> START GAME
+            Screen.Press(Fire);
+            Screen.Run(() =>
+            {
+                Assert.IsType<ShootingState>(GameState.Current);
+                Assert.IsType<MenuState>(GameState.Current.Parent);
+            });
+        }
+
+        [Fact]
+        public void PlayRunsTheStageMovesAndFiresAndScoresAKill()
+        {
+            StartGame();
+            Screen.WaitFor(() => Enemy() != null);
+            Screen.Run(() =>
+            {
+                Assert.IsType<TestBackground>(GameState.Current.Background);
+                Assert.Equal(1, SdlMixer.Mix_PlayingMusic());
+            });
+
+            float x = Screen.Run(() => GameContext.Current.Player.Position.X);
+            Screen.Run(() => { Screen.Key(Right, true); Screen.Key(Fire, true); });
+            Screen.WaitFor(() => GameState.Current.ShotList.Any() && GameContext.Current.Player.Position.X > x);
+            Screen.Run(() => { Screen.Key(Right, false); Screen.Key(Fire, false); });
+
+            int effects = Screen.Run(() => GameState.Current.EffectList.Count());
+            Screen.Run(() => Enemy().Damage(1000));
+            Screen.Run(() => 0);
+            Screen.Run(() => 0);
+            Assert.NotEqual(0, Counter("SCORE"));
+            Assert.True(Screen.Run(() => GameState.Current.EffectList.Count()) > effects);
+            Assert.False(File.Exists("dump.txt"));
+        }
+
+        [Fact]
+        public void QuipsShowAsSpeechBubbles()
+        {
+            Generate();
+            Screen.Run(() =>
+            {
+                var quips = new TextAnalysis(File.ReadAllText("./source/The Raven.txt")).Quips;
+                Assert.Contains("Promise me that!", quips);
+                var script = new Yuyuko.Script.ActionScript { Type = "speech" };
+                Behaviour speech = new PGCBehaviourResolver().ResolveBehaviour(script, GameContext.Current.Player);
+                int before = GameState.Current.EffectList.Count();
+                speech.Logic(0.1f, 0.1f);
+                GameState.Current.CleanUp();
+                Assert.Equal(before + 1, GameState.Current.EffectList.Count());
+            });
+        }
+
+        [Fact]
+        public void DeathReturnsToTheMenuAfterTwoSecondsKeepingTheBestScore()
+        {
+            StartGame();
+            float best = Counter("HIGHSCORE") + 42;
+            var clock = Stopwatch.StartNew();
+            Screen.Run(() =>
+            {
+                GameContext.Current.Counters["SCORE"] = best;
+                GameContext.Current.Player.Damage(1);
+                Assert.IsType<DeathState>(GameState.Current);
+            });
+            Screen.WaitFor(() => GameState.Current is MenuState);
+            Assert.InRange(clock.Elapsed.TotalSeconds, 1.9, 10);
+            Assert.Equal(0, Counter("SCORE"));
+            Assert.True(File.Exists("score.dat"));
+
+            Generate();
+            Assert.Equal(best, Counter("HIGHSCORE"));
+        }
+
+        [Fact]
+        public void EscapeEndsTheRunAndReturnsToTheMenu()
+        {
+            StartGame();
+            Screen.Press(Escape);
+            Screen.Run(() => 0);
+            Assert.True(Screen.Run(() => GameState.Current is MenuState));
+        }
+
+        [Fact]
+        public void LeaveQuitsTheProgram()
+        {
+            Generate();
+            int ended = Screen.LoopsEnded;
+            Screen.Press(Up);
+            Screen.Press(Fire);
+            Assert.Equal(ended + 1, Screen.LoopsEnded);
+        }
+
+        [Fact]
+        public void F1TogglesFullscreen()
+        {
+            Screen.WaitFor(() => true);
+            bool before = Screen.Run(() => Video.Screen.FullScreen);
+            Screen.Press(F1);
+            Assert.NotEqual(before, Screen.Run(() => Video.Screen.FullScreen));
+            Screen.Press(F1);
+            Assert.Equal(before, Screen.Run(() => Video.Screen.FullScreen));
+        }
+    }
+}

@@ -2,6 +2,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Control = System.Windows.Forms.Control;
 using PGC;
 using SdlDotNet.Graphics;
 using Tao.Sdl;
@@ -107,6 +110,41 @@ namespace Tests
         }
 
         [Fact]
+        public void ChoosingANewStoryOpensTheFileDialogAndLoadsTheChosenText()
+        {
+            Generate();
+            string story = Path.Combine(Screen.Folder, "Lighthouse.txt");
+            File.Copy("./source/The Raven.txt", story, true);
+            Screen.Press(Down);
+            Screen.Run(() => Screen.Key(Fire, true));
+
+            Form dialog = null;
+            for (int i = 0; i < 500 && dialog == null; i++, Thread.Sleep(20))
+                dialog = Application.OpenForms.Cast<Form>().FirstOrDefault();
+            Assert.NotNull(dialog);
+            dialog.Invoke(new MethodInvoker(() =>
+            {
+                ComboBox name = Descendants(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+                name.Text = story;
+                dialog.AcceptButton.PerformClick();
+            }));
+
+            Screen.WaitFor(() => GameState.Current is MenuState && global::PGC.PGC.FileName == story);
+            Screen.Run(() => Screen.Key(Fire, false));
+            Assert.Empty(Application.OpenForms);
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandchild in Descendants(child))
+                    yield return grandchild;
+            }
+        }
+
+        [Fact]
         public void QuipsShowAsSpeechBubbles()
         {
             Generate();
@@ -161,6 +199,38 @@ namespace Tests
             Screen.Press(Up);
             Screen.Press(Fire);
             Assert.Equal(ended + 1, Screen.LoopsEnded);
+        }
+
+        private class FailingState : GameState
+        {
+            private bool _failed;
+
+            public override void Logic(float duration, float time)
+            {
+                if (!_failed)
+                {
+                    _failed = true;
+                    throw new InvalidOperationException("frame failed");
+                }
+            }
+        }
+
+        [Fact]
+        public void AnExceptionInAFrameIsWrittenToDumpAndEndsTheProgram()
+        {
+            Screen.WaitFor(() => true);
+            int ended = Screen.LoopsEnded;
+            Screen.Run(() => { GameState.Current = new FailingState(); });
+
+            Form box = null;
+            for (int i = 0; i < 500 && box == null; i++, Thread.Sleep(20))
+                box = Application.OpenForms.Cast<Form>().FirstOrDefault();
+            Assert.NotNull(box);
+            box.Invoke(new MethodInvoker(() => box.AcceptButton.PerformClick()));
+
+            Screen.WaitFor(() => Screen.LoopsEnded == ended + 1);
+            Assert.Contains("frame failed", File.ReadAllText("dump.txt"));
+            File.Delete("dump.txt");
         }
 
         [Fact]

@@ -137,7 +137,10 @@ namespace PGC
 		
 			OpenFileDialog ofd = new OpenFileDialog();
 			
-			if (ofd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+			DialogResult result = ofd.ShowDialog();
+			// Under Mono the closed dialog stays on screen until its window events are handled.
+			Application.DoEvents();
+			if (result == System.Windows.Forms.DialogResult.OK)
 			{
 				Directory.SetCurrentDirectory(path);
 				PGC.FileName = ofd.FileName;

@@ -100,7 +100,7 @@ namespace Yuyuko.IO
 			gs.Flush();
 			fs.Flush();
 			
-			fs.Close();
+			gs.Close();
 		}
 		
 		public byte[] GetFile(string name)

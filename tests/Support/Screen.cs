@@ -91,6 +91,24 @@ namespace Tests
             Run(() => { action(); return 0; });
         }
 
+        /// <summary>
+        /// Runs engine code between two frames, then gives the game back its context and state.
+        /// </summary>
+        public static void Isolated(System.Action action)
+        {
+            Run(() =>
+            {
+                var context = Yuyuko.GameContext.Current;
+                var state = Yuyuko.GameState.Current;
+                try { action(); }
+                finally
+                {
+                    Yuyuko.GameContext.Current = context;
+                    Yuyuko.GameState.Current = state;
+                }
+            });
+        }
+
         /// <summary>Waits, frame by frame, until the condition holds.</summary>
         public static void WaitFor(Func<bool> condition, double seconds = 30)
         {

@@ -295,7 +295,8 @@ namespace Yuyuko.IO
         
         public SdlDotNet.Audio.Sound GetSound(string file)
         {
-            return new SdlDotNet.Audio.Sound(GetFile(file).Data);
+            // Sounds are kept as base64 text, since raw sound bytes are not valid XML text.
+            return new SdlDotNet.Audio.Sound(Convert.FromBase64String(System.Text.Encoding.ASCII.GetString(GetFile(file).Data)));
         }
 
         public void PutSound(string file, string path)
@@ -308,7 +309,7 @@ namespace Yuyuko.IO
         {
             AssetFileItem item = new AssetFileItem();
             System.IO.FileInfo info = new System.IO.FileInfo(file);
-            item.Data = sound.Array();
+            item.Data = System.Text.Encoding.ASCII.GetBytes(Convert.ToBase64String(sound.Array()));
             item.Extension = info.Extension.TrimStart('.');
             item.FileName = System.IO.Path.GetFileNameWithoutExtension(info.Name);
             PutFile(item, path);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Yuyuko.Actions;
 using Yuyuko.Behaviours;
 using Yuyuko.Script;
@@ -825,7 +826,15 @@ namespace Yuyuko
 
         private static Behaviour ResolveSequence(ActionScript script, Entity parent)
         {
-            return null;
+            // Each item's behaviour runs for its period; sequences loop unless looping is false.
+            BehaviourSequence result = script.GetBoolParam("looping", true)
+                ? new BehaviourLoopingSequence(parent)
+                : new BehaviourSequence(parent);
+
+            foreach (KeyValuePair<float, ScriptElement> item in script.Items.Values)
+                result.Add(ResolveBehaviour(item.Value as ActionScript, parent), item.Key);
+
+            return result;
         }
         #endregion
     }

@@ -26,7 +26,7 @@ namespace Yuyuko.Script
                 factory.LoadEntityScript(source);
 
                 // Type comes from the "type" property. A null type selects the standard player.
-                factory._type = factory.Properties["type"];
+                factory._type = factory.Properties.ContainsKey("type") ? factory.Properties["type"] : null;
                 return factory;
             }
             catch (Exception ex)

@@ -26,8 +26,9 @@ namespace Tests
         {
             Events.Tick += (sender, e) =>
             {
+                // One piece of test code a frame, so each sees the events queued by the one before.
                 System.Action action;
-                while (_work.TryTake(out action))
+                if (_work.TryTake(out action))
                     action();
             };
             var thread = new Thread(() =>

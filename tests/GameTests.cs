@@ -63,6 +63,10 @@ namespace Tests
                 Assert.InRange(library.Enemies.Count, 5, 15);
                 Assert.InRange(library.Bullets.Count, 5, 15);
                 Assert.True(library.Stages["pgc"].Events.Count > 2);
+                // Each event stands at its own index, where "previous" (index - 1) looks for it.
+                Stage stage = library.Stages["pgc"].GetStageFactory().GetStage();
+                for (int i = 1; i < stage._allEvents.Count; i++)
+                    Assert.Equal(i, stage._allEvents[i].Index);
                 Assert.IsType<PGCPlayerEntity>(GameContext.Current.Player);
                 Assert.Equal(0, GameContext.Current.Counters["SCORE"]);
             });

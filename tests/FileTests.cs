@@ -42,6 +42,10 @@ namespace Tests
             Assert.Equal(3, read.GetBitmap("dot.png").Width);
             Assert.Equal(new[] { "./stage.xml" }, read.ListFiles("xml"));
             Assert.Throws<YuyukoNotFoundException>(() => read.GetFile("missing.txt"));
+
+            var files = new Yuyuko.FileAccess(dir + "/");
+            files.LoadArchive("pack.yyk");
+            Assert.Equal("hello", files.GetTextFile("notes.txt"));
         }
 
         [Fact]

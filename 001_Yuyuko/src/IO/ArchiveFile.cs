@@ -66,6 +66,7 @@ namespace Yuyuko.IO
 			
 			_data = new byte[totalSize];
 			_data = br.ReadBytes(totalSize);
+			br.Close();
 		}
 		
 		public void Save(string fileName)

@@ -203,6 +203,7 @@ namespace Tests
             Screen.Press(Up);
             Screen.Press(Fire);
             Assert.Equal(ended + 1, Screen.LoopsEnded);
+            Assert.Equal(0, Screen.SdlLeftOpen);
         }
 
         private class FailingState : GameState

@@ -12,7 +12,8 @@ namespace SdlDotNet.Audio
         private static bool _open;
 
         /// <summary>
-        /// Opens SDL's audio and the mixer once, before the first sound or music is loaded.
+        /// Opens SDL's audio and the mixer, if they are not open, before a sound or music is
+        /// loaded or played.
         /// </summary>
         internal static void Open()
         {
@@ -22,6 +23,16 @@ namespace SdlDotNet.Audio
                 || SdlMixer.Mix_OpenAudio(SdlMixer.MIX_DEFAULT_FREQUENCY, unchecked((short)Sdl.AUDIO_S16SYS), SdlMixer.MIX_DEFAULT_CHANNELS, 1024) != 0)
                 throw new InvalidOperationException("Could not open audio: " + Sdl.SDL_GetError());
             _open = true;
+        }
+
+        /// <summary>
+        /// Closes the mixer, so the next sound or music opens it again.
+        /// </summary>
+        internal static void Close()
+        {
+            if (_open)
+                SdlMixer.Mix_CloseAudio();
+            _open = false;
         }
 
         /// <summary>
@@ -60,6 +71,7 @@ namespace SdlDotNet.Audio
 
         public void Play()
         {
+            AudioDevice.Open();
             SdlMixer.Mix_PlayChannel(-1, _chunk, 0);
         }
 
@@ -123,6 +135,7 @@ namespace SdlDotNet.Audio
         /// </summary>
         public static void FadeIn(int loops, int milliseconds)
         {
+            AudioDevice.Open();
             SdlMixer.Mix_FadeInMusic(_current.Handle, loops, milliseconds);
         }
 

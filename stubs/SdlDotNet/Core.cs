@@ -50,7 +50,7 @@ namespace SdlDotNet.Core
 
         /// <summary>
         /// Pumps SDL's events into the events above and raises Tick once a frame, until
-        /// QuitApplication is called.
+        /// QuitApplication is called; then shuts SDL down.
         /// </summary>
         public static void Run()
         {
@@ -75,6 +75,9 @@ namespace SdlDotNet.Core
                 if (spent < FrameMilliseconds)
                     Sdl.SDL_Delay(FrameMilliseconds - spent);
             }
+            // The loop's end closes SDL: the mixer, the audio, the window and its GL context.
+            SdlDotNet.Audio.AudioDevice.Close();
+            Sdl.SDL_Quit();
         }
 
         public static void QuitApplication()

@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Threading;
 using SdlDotNet.Core;
 using Tao.Sdl;
+using Yuyuko;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -19,6 +22,7 @@ namespace Tests
     {
         private static readonly BlockingCollection<System.Action> _work = new BlockingCollection<System.Action>();
         private static volatile int _loopsEnded;
+        private static volatile int _sdlLeftOpen;
 
         public static readonly string Folder = CopyRunFolder();
 
@@ -37,7 +41,10 @@ namespace Tests
                 // The loop ends when the game quits; it goes on so later tests still get frames.
                 while (true)
                 {
+                    _sdlLeftOpen = Sdl.SDL_WasInit(Sdl.SDL_INIT_EVERYTHING);
                     _loopsEnded++;
+                    // Quitting closed the window: the game sets up a new one, as on F1.
+                    RunningGame().GLSetup(800, 600, false);
                     Events.Run();
                 }
             });
@@ -47,6 +54,16 @@ namespace Tests
 
         /// <summary>How often the game's event loop has ended (quit).</summary>
         public static int LoopsEnded { get { return _loopsEnded; } }
+
+        /// <summary>The SDL parts still initialised when the game's loop last ended.</summary>
+        public static int SdlLeftOpen { get { return _sdlLeftOpen; } }
+
+        /// <summary>The game PGC.Main started: the one whose handler gets each Tick.</summary>
+        private static Game RunningGame()
+        {
+            var tick = (Delegate)typeof(Events).GetField("Tick", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            return tick.GetInvocationList().Select(handler => handler.Target).OfType<Game>().Single();
+        }
 
         private static string CopyRunFolder()
         {

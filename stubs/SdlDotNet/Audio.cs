@@ -161,6 +161,7 @@ namespace SdlDotNet.Audio
             {
                 _current = _queued;
                 _queued = null;
+                AudioDevice.Open();
                 SdlMixer.Mix_PlayMusic(_current.Handle, 1);
             }
         }

@@ -17,6 +17,33 @@ namespace Tests
             }
         }
 
+        private class OneShotCheck : Check
+        {
+            public int Runs;
+
+            public OneShotCheck(Entity parent) : base(parent) { }
+
+            public override void Logic(float duration, float time)
+            {
+                Runs++;
+                Parent.RemoveCheck(this);
+            }
+        }
+
+        [Fact]
+        public void AChecksLogicMayRemoveChecksFromItsEntity()
+        {
+            var entity = new Entity(new Entity(), Vector.Empty);
+            var first = new OneShotCheck(entity);
+            var second = new OneShotCheck(entity);
+            entity.AddCheck(first);
+            entity.AddCheck(second);
+
+            entity.Logic(0.1f, 0.1f);
+            entity.Logic(0.1f, 0.1f);
+            Assert.Equal(new[] { 1, 1 }, new[] { first.Runs, second.Runs });
+        }
+
         [Fact]
         public void GenericFactoryGivesEachEntityItsOwnBehaviourRunningTheSharedBase()
         {

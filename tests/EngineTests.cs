@@ -77,6 +77,7 @@ namespace Tests
                 int width = font.CalculateSize("WW W", 20).Width + 1;
                 Assert.Equal("WW\n WW", font.WrapLines("WW WW", 20, width));
                 Assert.Equal("WW WW", font.WrapLines("WW WW", 20, 1000));
+                Assert.Equal("WWWWWW", font.WrapLines("WWWWWW", 20, one.Width));
 
                 Gl.glClear(Gl.GL_COLOR_BUFFER_BIT);
                 font.Draw(10, 10, 20, "WWW");
@@ -111,6 +112,16 @@ namespace Tests
 
                 nested.Logic(0.5f, 0.5f);
                 Assert.Equal(0.5f, root.Time);
+                int keys = 0;
+                KeyEventHandler onKey = key => keys++;
+                nested.OnKeyPress += onKey;
+                nested.KeyPress((SdlDotNet.Input.Key)97);
+                Assert.Equal(1, keys);
+                nested.PassInput = true;
+                nested.OnKeyPress -= onKey;
+                nested.PassInput = false;
+                nested.KeyPress((SdlDotNet.Input.Key)97);
+                Assert.Equal(1, keys);
                 nested.ControlDown(0, true, 1);
                 nested.PassInput = true;
                 nested.ControlDown(0, true, 1);
@@ -123,6 +134,12 @@ namespace Tests
                 sibling.EndState();
                 Assert.Same(root, GameState.Current);
                 Assert.Null(root.Child);
+
+                var gone = new Entity(new Entity(), Vector.Empty);
+                root.RegisterEnemy(gone);
+                root.RemoveEntity(gone);
+                root.CleanUp();
+                Assert.Empty(root.EnemyList);
                 root.EndState();
             });
             Screen.WaitFor(() => Screen.LoopsEnded == ended + 1);

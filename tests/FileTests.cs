@@ -64,6 +64,8 @@ namespace Tests
 
             File.WriteAllText(Path.Combine(dir, name), "folder");
             Assert.Equal("folder", files.GetTextFile(name));
+            // Reading let go of the file, so it can be written again.
+            File.WriteAllText(Path.Combine(dir, name), "folder");
 
             File.WriteAllText(name, "disk");
             try

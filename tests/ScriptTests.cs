@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Xml;
 using Xunit;
 using Yuyuko;
@@ -33,8 +35,10 @@ namespace Tests
   <bonus name='star'><sprite>dot</sprite><collide type='sphere'><parameter name='radius'>3</parameter></collide></bonus>
   <player type='ship'><sprite>dot</sprite><collide type='sphere'><parameter name='radius'>4</parameter></collide></player>
   <effect name='boom' type='expandfade'><parameter name='sprite'><sprite>dot</sprite></parameter><parameter name='period'>0.5</parameter></effect>
-  <background name='sky' type='simple'><parameter name='sprite'><sprite>dot</sprite></parameter></background>
+  <background name='sky' type='simple'><parameter name='sprite'><!-- a plain dot --><sprite>dot</sprite></parameter></background>
   <sound>./default/die.wav</sound>
+  <enemy name='ghost'><sprite>dot</sprite></enemy>
+  <stage name='intro' type='default' />
 </library>";
 
         private static XmlNode Xml(string xml)
@@ -62,7 +66,77 @@ namespace Tests
                 Assert.NotNull(library.Backgrounds["sky"].GetBackground());
                 Assert.NotNull(library.Effects["boom"].GetFactory().GetEffect(GameContext.Current.Root, Vector.Empty));
                 Assert.Same(SoundCache.GetSound("./default/die.wav"), SoundCache.GetSound("./default/die.wav"));
+                Assert.True(library.Stages.ContainsKey("intro"));
+                Assert.NotNull(library.Enemies["ghost"].GetFactory().CreateEntity(GameContext.Current.Root, Vector.Empty));
             });
+        }
+
+        [Fact]
+        public void ScriptNumbersUseAPointWhateverTheMachinesCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(0.5f, GeneratorBase.Load(Xml("<value>0.5</value>")).GetNumber());
+                Assert.Equal(0.25f, SpriteScript.Load(Xml("<sprite red='0.25'>dot</sprite>")).Red);
+                var sequence = ActionScript.Load(Xml("<behaviour type='sequence'><item period='1.5'><behaviour type='wait' /></item></behaviour>"));
+                Assert.Equal(1.5f, sequence.Items[0].Key);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void AConditionalActionFiresOnEachRiseOfItsCondition()
+        {
+            Screen.Isolated(() =>
+            {
+                GameContext.Current = new GameContext();
+                GameContext.Current.Counters.Add("phase", 0);
+                GameContext.Current.Counters.Add("rises", 0);
+                Behaviour behaviour = ActionScript.Load(Xml(@"<behaviour type='conditionalaction'>
+  <parameter name='condition'><notequality><counter>phase</counter><value>1</value></notequality></parameter>
+  <parameter name='action'><action type='altercounter'><parameter name='counter'>rises</parameter><parameter name='value'>1</parameter></action></parameter>
+</behaviour>")).GetActionFactory().GetBehaviour(GameContext.Current.Root);
+
+                foreach (float phase in new[] { 2f, 3f, 1f, 2f })
+                {
+                    GameContext.Current.Counters["phase"] = phase;
+                    behaviour.Logic(0.1f, 0.1f);
+                }
+                Assert.Equal(2, GameContext.Current.Counters["rises"]);
+            });
+        }
+
+        [Fact]
+        public void ALoopingSplineClosesSmoothlyAndSequencesEndOnTheirLastItem()
+        {
+            var mover = new Entity(new Entity(), Vector.Empty);
+            MovementPlan plan = MovementPlanScript.Load(Xml(@"<movement type='spline' name='square'>
+  <parameter name='looping'>true</parameter><parameter name='subdivisions'>2</parameter>
+  <vector><parameter name='x'>0</parameter><parameter name='y'>0</parameter></vector>
+  <vector><parameter name='x'>10</parameter><parameter name='y'>0</parameter></vector>
+  <vector><parameter name='x'>10</parameter><parameter name='y'>10</parameter></vector>
+  <vector><parameter name='x'>0</parameter><parameter name='y'>10</parameter></vector>
+</movement>")).GetMovementPlanFactory().GetMovementPlan(mover);
+
+            // Halfway along the first side and halfway along the opposite one mirror each other.
+            plan.Logic(0.5f, 0);
+            Vector first = mover.Velocity * 0.5f;
+            plan.Logic(2f, 0);
+            Vector third = mover.Velocity * 2f;
+            Assert.Equal(10, first.X + third.X, 3);
+            Assert.Equal(10, first.Y + third.Y, 3);
+
+            var sequence = new Sequence<int>();
+            sequence.Add(1, 0.1f);
+            sequence.Add(2, 0.2f);
+            float end = 0.1f;
+            end += 0.2f;
+            Assert.Equal(2, sequence.GetItem(end));
         }
 
         [Fact]

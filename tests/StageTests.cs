@@ -36,6 +36,15 @@ namespace Tests
     <condition type='logic'><parameter name='condition'><counter>inner</counter></parameter></condition>
     <action type='newstage'><parameter name='stage'>last</parameter></action>
   </event>
+  <event>
+    <parameter name='tag'>first</parameter>
+    <condition type='timed'><parameter name='period'>0.5</parameter><parameter name='since'>start</parameter></condition>
+    <action type='altercounter'><parameter name='counter'>firsts</parameter><parameter name='value'>1</parameter></action>
+  </event>
+  <event>
+    <condition type='timed'><parameter name='period'>0.5</parameter><parameter name='since'>first</parameter></condition>
+    <action type='altercounter'><parameter name='counter'>seconds</parameter><parameter name='value'>1</parameter></action>
+  </event>
   <label name='yes'><event><action type='assignflag'><parameter name='flag'>went</parameter><parameter name='value'>true</parameter></action></event></label>
   <label name='no'><event><action type='assignflag'><parameter name='flag'>wrong</parameter><parameter name='value'>true</parameter></action></event></label>
 </stage>";
@@ -70,6 +79,8 @@ namespace Tests
                 }
                 context.Counters.Add("step", 0);
                 context.Counters.Add("inner", 0);
+                context.Counters.Add("firsts", 0);
+                context.Counters.Add("seconds", 0);
                 context.Flags.Add("went", false);
                 context.Flags.Add("wrong", false);
                 context.Flags.Add("done", false);
@@ -87,6 +98,8 @@ namespace Tests
                 }
 
                 Assert.Equal(1, context.Counters["step"]);
+                // An event timed from a tagged one follows it once, and does not set it off again.
+                Assert.Equal(new[] { 1f, 1f }, new[] { context.Counters["firsts"], context.Counters["seconds"] });
                 Assert.True(context.Flags["went"]);
                 Assert.False(context.Flags["wrong"]);
                 Assert.NotNull(nested);

@@ -28,13 +28,17 @@ namespace Yuyuko
         public abstract bool Collide(CollidableSphere target);
         public abstract bool Collide(CollidableLine target);
         /// <summary>
-        /// Only sphere targets are dispatched; any other type returns false.
+        /// Sphere and line targets are dispatched; any other type returns false.
         /// </summary>
         public bool Collide(Collidable target)
         {
             if (target is CollidableSphere)
             {
                 return Collide(target as CollidableSphere);
+            }
+            if (target is CollidableLine)
+            {
+                return Collide(target as CollidableLine);
             }
             return false;
         }

@@ -50,7 +50,7 @@ namespace Yuyuko
             float aperpOdotb = AO.ScalarProjection(Displacement.PerVector());
 
             // perpendicular near
-            if (Math.Abs(aperpOdotb) > target.Radius + Width / 2)
+            if (Math.Abs(aperpOdotb) > target.Radius + Width / 2f)
             {
                 return false;
             }

@@ -42,13 +42,13 @@ namespace Yuyuko
 
             // Check the bounding box of the two circles
             float xDistance = Math.Abs(target.Position.X - this.Position.X);
-            if (xDistance >= xySumSquared)
+            if (xDistance >= target.Radius + _radius)
             {
                 return false;
             }
 
             float yDistance = Math.Abs(target.Position.Y - this.Position.Y);
-            if (yDistance >= xySumSquared)
+            if (yDistance >= target.Radius + _radius)
             {
                 return false;
             }

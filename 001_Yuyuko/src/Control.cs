@@ -146,16 +146,25 @@ namespace Yuyuko
 
         public static void HookEvents()
         {
+            // Each handler is taken off first, so a repeated call leaves it subscribed once.
+            Events.KeyboardDown -= KeyDown;
             Events.KeyboardDown += KeyDown;
+            Events.KeyboardUp -= KeyUp;
             Events.KeyboardUp += KeyUp;
 
+            Events.JoystickAxisMotion -= JoystickAxisMotion;
             Events.JoystickAxisMotion += JoystickAxisMotion;
+            Events.JoystickButtonDown -= JoystickButtonDown;
             Events.JoystickButtonDown += JoystickButtonDown;
+            Events.JoystickButtonUp -= JoystickButtonUp;
             Events.JoystickButtonUp += JoystickButtonUp;
 
+            Events.MouseButtonDown -= MouseButtonDown;
             Events.MouseButtonDown += MouseButtonDown;
+            Events.MouseButtonUp -= MouseButtonUp;
             Events.MouseButtonUp += MouseButtonUp;
 
+            Events.MouseMotion -= MouseMotion;
             Events.MouseMotion += MouseMotion;
 
             if (Joysticks.IsValidJoystickNumber(0))
@@ -426,8 +435,8 @@ namespace Yuyuko
 
             _controlDegree[control] = 1;
 
-            FireControlDown(control, true, 0);
-            FireControlChange(control, true, 0);            
+            FireControlDown(control, true, 1);
+            FireControlChange(control, true, 1);            
         }
 
         /// <summary>

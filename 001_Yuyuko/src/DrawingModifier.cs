@@ -68,7 +68,7 @@ namespace Yuyuko
 
         public override void Draw(Vector position, float duration, float time)
         {
-            _elapsed += duration;
+            // The short form goes on to the full one, which counts the time once.
             base.Draw(position, duration, time);
         }
 
@@ -83,11 +83,9 @@ namespace Yuyuko
             get
             {
                 // For example, with a period of 2 and 0.5 elapsed, a base alpha of 0.8 becomes
-                // 0.2. A zero period gives infinity, which the cap turns into 1.
+                // 0.2. A zero period gives infinity, which the cap turns into the base alpha.
                 float result = (float)(base.Alpha*(_elapsed/_period));
-				// The cap is 1 rather than base.Alpha, so a base alpha below 1 can be exceeded
-				// once elapsed passes the period.
-				return result <= 1 ? result : 1;
+				return result <= base.Alpha ? result : base.Alpha;
             }
             set
             {
@@ -115,7 +113,7 @@ namespace Yuyuko
 
         public override void Draw(Vector position, float duration, float time)
         {
-            _elapsed += duration;
+            // The short form goes on to the full one, which counts the time once.
             base.Draw(position, duration, time);
         }
 

@@ -351,7 +351,8 @@ namespace Yuyuko
 
         public override void Draw(float duration, float time)
         {
-            _drawable.Draw(Position + GameContext.Current.Offset, duration, time);
+            _drawable.Draw(Position + GameContext.Current.Offset, duration, time, DrawAlignment.Centre, _drawHeight, _drawWidth,
+                _drawable.Red, _drawable.Green, _drawable.Blue, _drawable.Alpha, _drawable.Blending, 0f);
         }
     }
 
@@ -430,7 +431,8 @@ namespace Yuyuko
 
         public override void Draw(float duration, float time)
         {
-            _drawable.Draw(Position + GameContext.Current.Offset, duration, time);
+            _drawable.Draw(Position + GameContext.Current.Offset, duration, time, DrawAlignment.Centre, _drawHeight, _drawWidth,
+                _drawable.Red, _drawable.Green, _drawable.Blue, _drawable.Alpha, _drawable.Blending, 0f);
         }
     }
 }

@@ -149,8 +149,8 @@ namespace Yuyuko
 
         /// <summary>
         /// Order matters: behaviours run first, then position advances by velocity times duration,
-        /// then checks see the moved position. Behaviours iterate over a copy, so they may add or
-        /// remove behaviours during the loop.
+        /// then checks see the moved position. Behaviours and checks iterate over a copy, so they
+        /// may add or remove behaviours and checks during the loop.
         /// </summary>
         public virtual void Logic(float duration, float time)
         {
@@ -159,7 +159,7 @@ namespace Yuyuko
 
             this.Position += this.Velocity * duration;
 
-            foreach (Check check in _checks)
+            foreach (Check check in _checks.ToArray())
                 check.Logic(duration, time);
         }
 

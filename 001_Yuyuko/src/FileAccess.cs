@@ -79,14 +79,14 @@ namespace Yuyuko
         {
             if (File.Exists(fileName))
             {
-                StreamReader reader = new StreamReader(fileName);
-                return reader.ReadToEnd();
+                using (StreamReader reader = new StreamReader(fileName))
+                    return reader.ReadToEnd();
             }
 
             if (File.Exists(_path + fileName))
             {
-                StreamReader reader = new StreamReader(_path + fileName);
-                return reader.ReadToEnd();
+                using (StreamReader reader = new StreamReader(_path + fileName))
+                    return reader.ReadToEnd();
             }
 
             foreach (ArchiveFile archive in _archives)

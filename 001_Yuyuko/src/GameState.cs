@@ -284,23 +284,11 @@ namespace Yuyuko
         }
 
         /// <summary>
-        /// Removals run before additions, so an entity both queued for removal and pending addition
-        /// in the same frame is still added and left inactive.
+        /// Additions run before removals, so an entity both pending addition and queued for removal
+        /// in the same frame ends up removed and inactive.
         /// </summary>
         public virtual void CleanUp()
         {
-            foreach (Entity entity in _removeList)
-            {
-                if (entity != null)
-                {
-                    _enemyList.Remove(entity);
-                    _bulletList.Remove(entity);
-                    _shotList.Remove(entity);
-                    _effectList.Remove(entity);
-                    _bonusList.Remove(entity);
-                    entity.Active = false;
-                }
-            }
             foreach (Entity newBullet in _bulletAddList)
             {
                 _bulletList.Add(newBullet);
@@ -320,6 +308,18 @@ namespace Yuyuko
             foreach (Entity newBonus in _bonusAddList)
             {
                 _bonusList.Add(newBonus);
+            }
+            foreach (Entity entity in _removeList)
+            {
+                if (entity != null)
+                {
+                    _enemyList.Remove(entity);
+                    _bulletList.Remove(entity);
+                    _shotList.Remove(entity);
+                    _effectList.Remove(entity);
+                    _bonusList.Remove(entity);
+                    entity.Active = false;
+                }
             }
             _bulletAddList.Clear();
             _enemyAddList.Clear();
@@ -435,6 +435,10 @@ namespace Yuyuko
             {
                 Parent.KeyPress(key);
             }        
+            else if (_onKeyPress != null)
+            {
+                _onKeyPress(key);
+            }
         }
 
         public virtual void KeyRelease(Key key)
@@ -442,6 +446,10 @@ namespace Yuyuko
             if (_passInput)
             {
                 Parent.KeyRelease(key);
+            }
+            else if (_onKeyRelease != null)
+            {
+                _onKeyRelease(key);
             }
         }
 
@@ -510,7 +518,8 @@ namespace Yuyuko
 
         /// <summary>
         /// PassInput is checked when a handler subscribes, so changing it later leaves existing
-        /// handlers where they were attached, and removal may then target the wrong list.
+        /// handlers where they were attached; removal takes a handler from this state's own list
+        /// when it is there, otherwise from the parent's.
         /// </summary>
         public event KeyEventHandler OnKeyPress
         {
@@ -527,13 +536,11 @@ namespace Yuyuko
             }
             remove
             {
-                if (_passInput)
+                KeyEventHandler own = _onKeyPress;
+                _onKeyPress -= value;
+                if (_onKeyPress == own)
                 {
                     Parent.OnKeyPress -= value;
-                }
-                else
-                {
-                    _onKeyPress -= value;
                 }
             }
         }
@@ -553,13 +560,11 @@ namespace Yuyuko
             }
             remove
             {
-                if (_passInput)
+                KeyEventHandler own = _onKeyRelease;
+                _onKeyRelease -= value;
+                if (_onKeyRelease == own)
                 {
                     Parent.OnKeyRelease -= value;
-                }
-                else
-                {
-                    _onKeyRelease -= value;
                 }
             }
         }

@@ -88,7 +88,7 @@ namespace Yuyuko
 
             Vector movementSoFar = (src > 0) ?
                 (end - zero) * (src / curr.Duration)
-                : zero;
+                : Vector.Empty;
 
             // The target point is offset plus previous node plus progress along the segment, minus
             // the current position.

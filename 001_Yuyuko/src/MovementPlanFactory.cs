@@ -104,8 +104,8 @@ namespace Yuyuko
             for (int i = 0; i < (loop ? vectors.Count : vectors.Count-1); i++)
             {
                 // At the ends the neighbour point is repeated so the curve still starts and ends
-                // on the given points.
-                Vector p0 = (i > 0) ? vectors[i - 1].Data : vectors[0].Data;
+                // on the given points; a loop takes the last point before the first.
+                Vector p0 = (i > 0) ? vectors[i - 1].Data : (loop ? vectors[vectors.Count - 1].Data : vectors[0].Data);
                 Vector p1 = vectors[i].Data;
                 Vector p2 = vectors[(i + 1) % vectors.Count].Data;
                 Vector p3 = (loop) ? vectors[(i + 2) % vectors.Count].Data :

@@ -25,11 +25,10 @@ namespace Yuyuko
                 {
                     _music.Add(fileName, GameContext.Current.IO.GetMusic(fileName));
                 }
-            }
 
-            // Reads outside the lock; only Add ever touches the dictionary, so the entry is
-            // present once the lock is released.
-            return _music[fileName];
+                // Read under the lock too, so no read meets another thread's Add.
+                return _music[fileName];
+            }
         }
     }
 }

@@ -7,14 +7,14 @@ namespace Yuyuko
     {
         /// <summary>
         /// Loads by assembly name and checks the type before creating it. An unknown class name
-        /// gives a null type, which fails in IsAssignableFrom.
+        /// gives a null type, which IsAssignableFrom rejects.
         /// </summary>
         public static object LoadPlugin(string assemblyName, string className, Type pluginType)
         {
             Assembly a = Assembly.Load(assemblyName);
             Type type = a.GetType(className);
             if (!pluginType.IsAssignableFrom(type))
-                throw new Exception( string.Format( "Type {0} is not derived from {1}!", type.Name, pluginType.Name ) );
+                throw new Exception( string.Format( "Type {0} is not derived from {1}!", className, pluginType.Name ) );
             // Creation ignores case here, while GetType above matched case-sensitively.
             object result = a.CreateInstance(className, true);
             return result;

@@ -87,8 +87,8 @@ namespace Yuyuko
             }
         }
         /// <summary>
-        /// Shared sentinel with duration -1; linking the first item sets its _next, so this one
-        /// shared object is modified by every sequence of the same T.
+        /// Shared sentinel with duration -1, the Previous of a first item; its own Next stays
+        /// unset, as it is shared by every sequence of the same T.
         /// </summary>
         public static SequenceItem<T> _empty = new SequenceItem<T>(default(T), -1);
     }
@@ -127,7 +127,8 @@ namespace Yuyuko
                 prev = _sequence[_sequence.Count-1];
 
             sItem._previous = prev;
-            prev._next = sItem;
+            if (prev != SequenceItem<T>.Empty)
+                prev._next = sItem;
 
             _sequence.Add(sItem);
 
@@ -168,9 +169,10 @@ namespace Yuyuko
                 while (time > ((SequenceItem<T>)enumerator.Current).Duration)
                 {
                     time -= ((SequenceItem<T>)enumerator.Current).Duration;
-                    // Guarded only by the clamp above; NaN time or rounding at the end can move
-                    // past the last item and throw.
-                    enumerator.MoveNext();
+                    // Rounding in the subtractions can leave a remainder after the last item,
+                    // which then stays the item.
+                    if (!enumerator.MoveNext())
+                        break;
                     item = (SequenceItem<T>)enumerator.Current;
                 }
             }

@@ -38,8 +38,8 @@ namespace Yuyuko
                     Sound sound = GameContext.Current.IO.GetSound(fileName);
                     _sounds.Add(fileName, sound);
                 }
+                return _sounds[fileName];
             }
-            return _sounds[fileName];
         }
 
         public static void PlaySound(Sound sound)

@@ -83,12 +83,12 @@ namespace Yuyuko
                 // Get the event with the corresponding tag.
                 foreach (StageEvent e in stage._allEvents)
                 {
-                    if (e.Tag.ToLower() == target.ToLower())
+                    if (e.Tag != null && e.Tag.ToLower() == target.ToLower())
                     {
                         e.DependentEvents.Add(parent);
                         if (e != stage.Root)
                         {
-                            parent.DependentEvents.Add(e);
+                            parent.RequiredEvents.Add(e);
                         }
                         return e;
                     }

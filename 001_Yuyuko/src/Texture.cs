@@ -25,15 +25,15 @@ namespace Yuyuko
 		}
         /// <summary>
         /// Wraps a GL texture that already exists; the sizes are taken as they are given, with no
-        /// padding.
+        /// padding, so the image fills the whole texture.
         /// </summary>
         public Texture(int index, int width, int height)
         {  
             Id = index;
-            Width = width;
+            Width = 1f;
             TextureWidth = width;
             OriginalWidth = width;
-            Height = height;
+            Height = 1f;
             TextureHeight = height;
             OriginalHeight = height;
         }   				

@@ -134,6 +134,7 @@ namespace Yuyuko
             // Starts the whole bitmap as fully transparent white, so only the drawn glyphs show
             // once blending is on.
             graphics.FillRectangle(transparentColourBrush, new Rectangle(0, 0, actualTextureSize, actualTextureSize));
+            transparentColourBrush.Dispose();
 
             graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
 
@@ -162,9 +163,9 @@ namespace Yuyuko
                     row++;
                 }
 
-                // Rows are limited by the requested size, not the rounded one; characters that
-                // would overflow are left out without warning and later draw as the space glyph.
-                if (row >= (float)textureSize / _rowHeight)
+                // Rows are limited by the requested size, not the rounded one; characters whose
+                // row would pass it are left out without warning and later draw as the space glyph.
+                if ((row + 1) * _rowHeight > textureSize)
                     break;
 
                 Rectangle renderBand = new Rectangle(x + preGlyphPaddingSize, row * _rowHeight, glyphWidth, _rowHeight);
@@ -183,6 +184,7 @@ namespace Yuyuko
                 x += glyphWidth;  
             }
             graphics.Flush();
+            graphics.Dispose();
 
             return bitmap;
         }
@@ -293,8 +295,9 @@ namespace Yuyuko
                         glyphData = _glyphData[defaultCharacter];
 
                     // When the next glyph would pass the limit, a break goes in before the words
-                    // buffered so far. A single word longer than the limit is not split.
-                    if (lineXPosition + wordXPosition + glyphData.Width * scale > width)
+                    // buffered so far, once per line. A single word longer than the limit is not
+                    // split.
+                    if (lineXPosition > 0 && lineXPosition + wordXPosition + glyphData.Width * scale > width)
                     {
                         lineXPosition = 0;
                         wrappedLine.Add('\n');

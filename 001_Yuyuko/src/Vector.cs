@@ -213,15 +213,15 @@ namespace Yuyuko
         }
 
         /// <summary>
-        /// Scales through the polar form, so a negative factor gives a negative Length with the
-        /// original Angle; the X and Y are still correctly reversed.
+        /// Scales through the polar form; a negative factor turns the vector half a circle, so
+        /// Length stays positive.
         /// </summary>
         public Vector Multiply(int a)
         {
             if (a == 0)
                 return Empty;
 
-            return CreatePolar(this.Length * a, this.Angle);
+            return CreatePolar(this.Length * Math.Abs(a), a < 0 ? this.Angle + _HalfCircle : this.Angle);
         }
 
         public Vector Multiply(float a)
@@ -229,7 +229,7 @@ namespace Yuyuko
             if (a == 0f)
                 return Empty;
 
-            return CreatePolar(this.Length * a, this.Angle);
+            return CreatePolar(this.Length * Math.Abs(a), a < 0 ? this.Angle + _HalfCircle : this.Angle);
         }
 
         /// <summary>
@@ -288,9 +288,7 @@ namespace Yuyuko
         }
 
         /// <summary>
-        /// The polar branch subtracts 90 degrees while the Cartesian branch rotates +90 degrees, so
-        /// the two branches turn in opposite directions; (1, 0) gives (0, 1) through the Cartesian
-        /// branch.
+        /// A quarter turn anticlockwise in either form; (1, 0) gives (0, 1).
         /// </summary>
         public Vector LeftPerVector()
         {
@@ -298,7 +296,7 @@ namespace Yuyuko
             {
                 // a quarter turn to the left of current angle.
 
-                return CreatePolar(Length, Angle - _QuarterCircle);
+                return CreatePolar(Length, Angle + _QuarterCircle);
             }
             else
             {
@@ -317,7 +315,7 @@ namespace Yuyuko
             {
                 // a quarter turn to the right of current angle.
 
-                return CreatePolar(Length, Angle + _QuarterCircle);
+                return CreatePolar(Length, Angle - _QuarterCircle);
             }
             else
             {

@@ -23,11 +23,13 @@ namespace Yuyuko.Behaviours
 
         public override void Logic(float duration, float time)
         {
-            if (!_fired && _condition.GetBool())
+            // The latch follows the condition, so each rise from false to true fires once.
+            bool condition = _condition.GetBool();
+            if (!_fired && condition)
             {
                 _action.Logic(duration);
-                _fired = true;
             }
+            _fired = condition;
         }
 
         public override void Reset()

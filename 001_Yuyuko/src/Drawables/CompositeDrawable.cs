@@ -29,11 +29,11 @@ namespace Yuyuko.Drawables
             foreach (KeyValuePair<int, IDrawable> part in _parts)
             {
                 IDrawable drawable = part.Value;
-                // Each part's size and colour are multiplied by the composite's own values; the
-                // alpha, blending and rotation arguments passed in are not used.
+                // Each part's size and colour are multiplied by the values passed in; each part
+                // keeps its own blending.
                 drawable.Draw(position, duration, time, alignment, 
-                              drawable.Height * Height, drawable.Width * Width, 
-                              drawable.Red * Red, drawable.Green * Green, drawable.Blue * Blue, drawable.Alpha * Alpha,
+                              drawable.Height * height, drawable.Width * width, 
+                              drawable.Red * red, drawable.Green * green, drawable.Blue * blue, drawable.Alpha * alpha,
                               drawable.Blending, rotation);
             }
         }

@@ -44,9 +44,9 @@ namespace Yuyuko.Drawables
             // The chosen part's own size, colour and alpha are scaled by this drawable's values
             // rather than by the arguments passed in.
             _drawable.Draw(position, duration, time, alignment, 
-                    _drawable.Height * Height, _drawable.Width * Width, 
-                    _drawable.Red * Red, _drawable.Green * Green, 
-                    _drawable.Blue * Blue, _drawable.Alpha * Alpha, 
+                    _drawable.Height * height, _drawable.Width * width, 
+                    _drawable.Red * red, _drawable.Green * green, 
+                    _drawable.Blue * blue, _drawable.Alpha * alpha, 
                     _drawable.Blending, rotation);
         }
 

@@ -27,7 +27,7 @@ namespace Yuyuko.IO
 		
 		public ArchiveFile (string archiveFile) : this()
 		{
-			FileStream fs = new FileStream(archiveFile, FileMode.Open);
+			FileStream fs = new FileStream(archiveFile, FileMode.Open, System.IO.FileAccess.Read);
 			GZipStream gs = new GZipStream(fs, CompressionMode.Decompress);
 			BinaryReader br = new BinaryReader(gs);
 			int totalSize = 0;
@@ -41,6 +41,7 @@ namespace Yuyuko.IO
 				{
 					// Any mismatch in the six header bytes rejects the file before the manifest is
 					// read.
+					br.Close();
 					throw new YuyukoException("{0} is not a valid Yuyuko archive file.", archiveFile);
 				}
 			}
@@ -129,19 +130,18 @@ namespace Yuyuko.IO
 			// before the append.
 			item.offset = _data.Length;	
 			
+			// Adding a name already in the archive throws before the data grows.
+			this._manifest.Add(name, item);
+
 			int size = item.offset + item.length;
 			Array.Resize(ref this._data, size);
 
 			Array.Copy(file, 0, this._data, item.offset, item.length);
-
-			// Adding a name already in the archive throws, but only after the data has already
-			// grown.
-			this._manifest.Add(name, item);
 		}
 		
 		public void PutFile(string name)
 		{
-			BinaryReader br = new BinaryReader(new FileStream(name, FileMode.Open));
+			BinaryReader br = new BinaryReader(new FileStream(name, FileMode.Open, System.IO.FileAccess.Read));
 			ArrayList a = new ArrayList();
 			
 			try
@@ -154,6 +154,7 @@ namespace Yuyuko.IO
 			catch (EndOfStreamException)
 			{
 			}
+			br.Close();
 			
 			// The name given is both the disk path and the archive key.
 			PutFile(name, (byte[])a.ToArray(typeof(byte)));

@@ -34,7 +34,7 @@ namespace Yuyuko.IO
 
         public void Load(string file)
         {
-            using (System.IO.FileStream stream = new System.IO.FileStream(file, System.IO.FileMode.Open))
+            using (System.IO.FileStream stream = new System.IO.FileStream(file, System.IO.FileMode.Open, System.IO.FileAccess.Read))
             {
                 using (System.IO.Compression.GZipStream gzip = new System.IO.Compression.GZipStream(stream, System.IO.Compression.CompressionMode.Decompress))
                 {
@@ -274,6 +274,7 @@ namespace Yuyuko.IO
         {
             Bitmap b = new Bitmap(string.Format("{0}/{1}", path, file));
             PutBitmap(b, file, path);
+            b.Dispose();
         }
 
         public void PutBitmap(Bitmap bitmap, string file, string path)

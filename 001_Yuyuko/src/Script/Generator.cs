@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace Yuyuko.Script
@@ -146,7 +147,8 @@ namespace Yuyuko.Script
         public virtual float GetNumber()
         {
             // Parsing happens on every call, not at load, so bad text fails only when it is read.
-            return Single.Parse(_value);
+            // Script numbers use a point as the decimal separator, whatever the machine's culture.
+            return Single.Parse(_value, CultureInfo.InvariantCulture);
         }
 
         public virtual bool GetBool()
@@ -245,7 +247,7 @@ namespace Yuyuko.Script
         {
             float pi;
             // Text that does not parse gives multiplier 1, which is a period of 2π rather than 1.
-            if (!Single.TryParse(period, out pi))
+            if (!Single.TryParse(period, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out pi))
             {
                 _multiplier = 1;
             }
@@ -295,7 +297,7 @@ namespace Yuyuko.Script
         {
             float result;
 
-            if (!Single.TryParse(magnitude, out result))
+            if (!Single.TryParse(magnitude, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))
             {
                 _magnitude = 1;
             }

@@ -202,6 +202,11 @@ namespace Yuyuko.Script
                     MovementPlanScript movePlanScript = MovementPlanScript.Load(childNode);
                     _movementPlans.Add(movePlanScript.Name, movePlanScript);
                 }
+                else if (childNode.Name == "stage")
+                {
+                    StageScript stageScript = StageScript.Load(childNode);
+                    _stages.Add(stageScript.Name, stageScript);
+                }
                 else if (childNode.Name == "sound")
                 {
                     // The return value is discarded; the call only loads the sound into the cache

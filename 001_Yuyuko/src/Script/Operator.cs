@@ -50,11 +50,11 @@ namespace Yuyuko.Script
         protected virtual void LoadOperands(XmlNode source)
         {
             List<XmlNode> childNodes = new List<XmlNode>();
-            // Whitespace text nodes are ignored so XML formatting does not count as operands;
-            // comments still do.
+            // Whitespace text nodes and comments are ignored so XML formatting does not count as
+            // operands.
             foreach(XmlNode child in source.ChildNodes)
             {
-                if (child.NodeType != XmlNodeType.Whitespace)
+                if (child.NodeType != XmlNodeType.Whitespace && child.NodeType != XmlNodeType.Comment)
                     childNodes.Add(child);
             }
             if (childNodes.Count != this._operandCount)
@@ -370,9 +370,8 @@ namespace Yuyuko.Script
 
         private bool GetResult()
         {
-            // Compares truth values rather than numbers, so 2 and 3 count as equal here because
-            // both are true.
-            return this.Operands[0].GetBool() != this.Operands[1].GetBool();
+            // Compares numbers, like the equality operator it negates.
+            return this.Operands[0].GetNumber() != this.Operands[1].GetNumber();
         }
 
         public override bool GetBool()

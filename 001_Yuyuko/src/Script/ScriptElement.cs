@@ -153,9 +153,9 @@ namespace Yuyuko.Script
                     throw new YuyukoXmlException("Parameters cannot have parameters");
 
                 default:
-                    // The single-node path uses source[0], which may be a whitespace or comment
-                    // node rather than the first element.
-                    return Load(source[0]);
+                    // The single-node path uses the first element, or the first node when there is
+                    // none (a plain value).
+                    return Load(nodes.Count > 0 ? nodes[0] : source[0]);
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using Yuyuko.Actions;
 using Yuyuko.Drawables;
@@ -114,14 +115,14 @@ namespace Yuyuko.Script
                 // the same holds for height alone.
                 if (widthAtt != null)
                 {
-                    toLoad._width = float.Parse(widthAtt.Value);
+                    toLoad._width = float.Parse(widthAtt.Value, CultureInfo.InvariantCulture);
                     if (heightAtt == null)
                         toLoad._height = toLoad._width;
                 }
 
                 if (heightAtt != null)
                 {
-                    toLoad._height = float.Parse(heightAtt.Value);
+                    toLoad._height = float.Parse(heightAtt.Value, CultureInfo.InvariantCulture);
                     if (widthAtt == null)
                         toLoad._width = toLoad._height;
                 }
@@ -156,24 +157,23 @@ namespace Yuyuko.Script
 
                 if (redAtt != null)
                 {
-                    // float.Parse follows the current culture, so "0.5" can fail or misread where
-                    // the decimal separator is a comma.
-                    toLoad._red = float.Parse(redAtt.Value);
+                    // Numbers use a point as the decimal separator, whatever the machine's culture.
+                    toLoad._red = float.Parse(redAtt.Value, CultureInfo.InvariantCulture);
                 }
                 
                 if (greenAtt != null)
                 {
-                    toLoad._green = float.Parse(greenAtt.Value);
+                    toLoad._green = float.Parse(greenAtt.Value, CultureInfo.InvariantCulture);
                 }
                 
                 if (blueAtt != null)
                 {
-                    toLoad._blue = float.Parse(blueAtt.Value);
+                    toLoad._blue = float.Parse(blueAtt.Value, CultureInfo.InvariantCulture);
                 }
 
                 if (alphaAtt != null)
                 {
-                    toLoad._alpha = float.Parse(alphaAtt.Value);
+                    toLoad._alpha = float.Parse(alphaAtt.Value, CultureInfo.InvariantCulture);
                 }
 
                 // The trimmed inner text is the texture name that ResolveSimple looks up in the

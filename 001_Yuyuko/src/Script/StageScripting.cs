@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Xml;
 
@@ -73,9 +74,9 @@ namespace Yuyuko.Script
                     }
                     else
                     {
-                        // float.Parse uses the current culture, so the decimal separator in the
-                        // XML must match it.
-                        period = float.Parse(periodAttribute.Value);
+                        // The XML uses a point as the decimal separator, whatever the machine's
+                        // culture.
+                        period = float.Parse(periodAttribute.Value, CultureInfo.InvariantCulture);
                     }
                     // An item with no children is dropped and takes no index, so the keys stay
                     // contiguous.
@@ -496,6 +497,9 @@ namespace Yuyuko.Script
             try
             {
                 CollisionScript collision = new CollisionScript();
+                // A missing collide element gives a script with no type, so no collision shape.
+                if (source == null)
+                    return collision;
                 collision.LoadParameterisedScriptElement(source);
                 XmlAttribute typeAttribute = source.Attributes["type"];
                 if (typeAttribute != null)

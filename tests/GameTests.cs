@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -69,6 +70,51 @@ namespace Tests
                     Assert.Equal(i, stage._allEvents[i].Index);
                 Assert.IsType<PGCPlayerEntity>(GameContext.Current.Player);
                 Assert.Equal(0, GameContext.Current.Counters["SCORE"]);
+            });
+
+            // A story whose name has no dot, generated where decimals are written with a comma (the
+            // worker thread takes the culture of the thread that starts it).
+            string plain = Path.Combine(Screen.Folder, "Lighthouse");
+            File.Copy("./source/The Raven.txt", plain, true);
+            Screen.Run(() => Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE"));
+            try
+            {
+                Generate(plain);
+            }
+            finally
+            {
+                Screen.Run(() => Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture);
+            }
+            Screen.Run(() =>
+            {
+                foreach (var evt in GameContext.Current.Library.Stages["pgc"].Events.Skip(1))
+                    Assert.DoesNotContain(",", evt.Conditions[0].GetStringParam("period"));
+            });
+        }
+
+        [Fact]
+        public void EverySpreadAttackHasTwoShotsOrMore()
+        {
+            Screen.Isolated(() =>
+            {
+                GameContext.Current = new GameContext();
+                GameContext.Current.Counters.Add("PGCBulletCount", 5);
+                GameContext.Current.Counters.Add("PGCDensity", 0);
+                var generator = new DefaultGenerator();
+                string story = File.ReadAllText("./source/The Raven.txt");
+                int spreads = 0;
+                // The attack drawn from each place in the story, as the generator reaches it.
+                for (int start = 0; start < 1300; start++)
+                {
+                    var attack = generator.GetEnemyAttackBehaviour(new NumberFeeder(story.Substring(start)), new TextAnalysis(""), 2);
+                    if (attack == null || attack.Type != "firespread")
+                        continue;
+                    spreads++;
+                    Assert.True(attack.GetNumberParam("shotcount") >= 2);
+                    float anglePeriod = attack.GetNumberParam("anglePeriod");
+                    Assert.False(float.IsInfinity(anglePeriod) || float.IsNaN(anglePeriod));
+                }
+                Assert.True(spreads > 0);
             });
         }
 

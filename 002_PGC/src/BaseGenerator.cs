@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Yuyuko;
 using Yuyuko.Script;
 
@@ -260,7 +261,7 @@ namespace PGC
                     var action = new ActionScript();
 
                     action.Type = "delayed";
-                    action.SetParameter("delay", period.ToString());
+                    action.SetParameter("delay", period.ToString(CultureInfo.InvariantCulture));
                     action.SetParameter("behaviour", GetEnemyAttackBehaviour(numbers,
                                                                              text,
                                                                              numbers.GetRange(0, grade)));
@@ -348,10 +349,12 @@ namespace PGC
 
                     if(GameContext.Current.Counters["PGCDensity"] == 0)
                     {
-                        // In sparse games the spread is cut to a third of the shots; a count of 0
-                        // or 1 makes anglePeriod divide by zero or by -1.
+                        // In sparse games the spread is cut to a third of the shots.
                         count = (int)Math.Round(count / 3f);
                     }
+
+                    // A spread has at least two shots, one at each edge of its angle.
+                    count = Math.Max(count, 2);
 
                     var interval = numbers.GetRange(0, 6) / 10f;
 
@@ -365,14 +368,14 @@ namespace PGC
 
                     target.Type = "angle";
                     target.SetParameter("target", "player");
-                    target.SetParameter("angle", (-1 * angle / 2f).ToString());
+                    target.SetParameter("angle", (-1 * angle / 2f).ToString(CultureInfo.InvariantCulture));
 
                     action.SetParameter("target", target);
                     action.SetParameter("shotcount", count.ToString());
-                    action.SetParameter("shotPeriod", interval.ToString());
-                    action.SetParameter("anglePeriod", ((float)angle / (float)(count - 1)).ToString());
+                    action.SetParameter("shotPeriod", interval.ToString(CultureInfo.InvariantCulture));
+                    action.SetParameter("anglePeriod", ((float)angle / (float)(count - 1)).ToString(CultureInfo.InvariantCulture));
                     action.SetParameter("speed", speed.ToString());
-                    action.SetParameter("spreadPeriod", period.ToString());
+                    action.SetParameter("spreadPeriod", period.ToString(CultureInfo.InvariantCulture));
                     action.SetParameter("bullet", bullet.ToString());
                     action.SetParameter("sound", sfx);
 
@@ -381,7 +384,7 @@ namespace PGC
                 case 1:
                 case 2:
                     action.Type = "periodic";
-                    action.SetParameter("period", period.ToString());
+                    action.SetParameter("period", period.ToString(CultureInfo.InvariantCulture));
 
                     inner.Type = "fire";
                     inner.SetParameter("speed", speed.ToString());
@@ -480,7 +483,7 @@ namespace PGC
                 case 4:
                 case 5:
                     action.Type = "wait";
-                    action.SetParameter("time", (numbers.GetRange(5, 20) / 10f).ToString());
+                    action.SetParameter("time", (numbers.GetRange(5, 20) / 10f).ToString(CultureInfo.InvariantCulture));
 
                     var inner = new ActionScript();
 
@@ -587,7 +590,7 @@ namespace PGC
 
             var period = numbers.GetRange(5, 40) / 10f;
 
-            condition.SetParameter("period", period.ToString());
+            condition.SetParameter("period", period.ToString(CultureInfo.InvariantCulture));
             // Every event here has index 2 or more, so its timing counts from the previous event.
             condition.SetParameter("since", index == 0 ? "start" : "previous");
 
@@ -636,7 +639,7 @@ namespace PGC
                     acc.SetParameter("y", y.ToString());
 
                     action.SetParameter("position", acc);
-                    action.SetParameter("gap", (numbers.GetRange(5, 20) / 10f).ToString());
+                    action.SetParameter("gap", (numbers.GetRange(5, 20) / 10f).ToString(CultureInfo.InvariantCulture));
 
                     break;
 

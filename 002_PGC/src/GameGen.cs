@@ -18,6 +18,7 @@ namespace PGC
 			status("Reading Input File...");
 			StreamReader r = new StreamReader(fileName);
 			string input = r.ReadToEnd();
+			r.Close();
 			status("Analysing Input File...");
 			NumberFeeder numbers = new NumberFeeder(input);
 			TextAnalysis text = new TextAnalysis(input);
@@ -47,8 +48,7 @@ namespace PGC
 			// worker thread.
 			notify();
 			FileInfo f = new FileInfo(fileName);
-			// Throws if the file name has no dot, because LastIndexOf returns -1.
-			string name = f.Name.Substring(0, f.Name.LastIndexOf('.'));
+			string name = Path.GetFileNameWithoutExtension(f.Name);
 			GameState.Current.HandOffState(new MenuState(gen.GetTitleBackground(numbers, text), name));
 		}
 	}

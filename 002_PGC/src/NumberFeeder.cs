@@ -17,7 +17,7 @@ namespace PGC
 		{
 			ArrayList data = new ArrayList();
 			foreach(char c in input.ToCharArray()){
-				if((byte)c < 128){
+				if(c < 128){
 					data.Add((byte)c);
 				}
 			}

@@ -42,9 +42,8 @@ namespace PGC
 			input = Regex.Replace(input, @"[^A-Za-z]"," ");
 			input = Regex.Replace(input, @"\s+"," ");
 			
-			// A leading or trailing space leaves empty strings in the list, and they are included
-			// in Count.
-			string[] words = input.Split(' ');
+			// Empty strings from a leading or trailing space are left out of the list and Count.
+			string[] words = input.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			
 			_words = new List<string>();
 			_words.AddRange(words);
@@ -52,10 +51,10 @@ namespace PGC
 		
 		private void GleanDialogue(string input)
 		{
-			// Whitespace, line breaks included, is collapsed first, so the two following newline
-			// rules can never match.
-			input = Regex.Replace(input, @"\s+"," ");
+			// Paragraph breaks become sentence ends before whitespace, line breaks included, is
+			// collapsed, so the last newline rule finds nothing left.
 			input = Regex.Replace(input, @"[\n\r][\n\r]+",".");
+			input = Regex.Replace(input, @"\s+"," ");
 			input = Regex.Replace(input, @"[\n\r]*","");
 			input = input.Replace("“", "\"");
 			input = input.Replace("”", "\"");

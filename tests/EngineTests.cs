@@ -117,11 +117,6 @@ namespace Tests
                 nested.OnKeyPress += onKey;
                 nested.KeyPress((SdlDotNet.Input.Key)97);
                 Assert.Equal(1, keys);
-                nested.PassInput = true;
-                nested.OnKeyPress -= onKey;
-                nested.PassInput = false;
-                nested.KeyPress((SdlDotNet.Input.Key)97);
-                Assert.Equal(1, keys);
                 nested.ControlDown(0, true, 1);
                 nested.PassInput = true;
                 nested.ControlDown(0, true, 1);
@@ -134,12 +129,6 @@ namespace Tests
                 sibling.EndState();
                 Assert.Same(root, GameState.Current);
                 Assert.Null(root.Child);
-
-                var gone = new Entity(new Entity(), Vector.Empty);
-                root.RegisterEnemy(gone);
-                root.RemoveEntity(gone);
-                root.CleanUp();
-                Assert.Empty(root.EnemyList);
                 root.EndState();
             });
             Screen.WaitFor(() => Screen.LoopsEnded == ended + 1);

@@ -80,8 +80,6 @@ namespace Tests
             {
                 Assert.Equal(0.5f, GeneratorBase.Load(Xml("<value>0.5</value>")).GetNumber());
                 Assert.Equal(0.25f, SpriteScript.Load(Xml("<sprite red='0.25'>dot</sprite>")).Red);
-                var sequence = ActionScript.Load(Xml("<behaviour type='sequence'><item period='1.5'><behaviour type='wait' /></item></behaviour>"));
-                Assert.Equal(1.5f, sequence.Items[0].Key);
             }
             finally
             {

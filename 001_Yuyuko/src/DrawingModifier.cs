@@ -66,12 +66,6 @@ namespace Yuyuko
             _period = period;
         }
 
-        public override void Draw(Vector position, float duration, float time)
-        {
-            // The short form goes on to the full one, which counts the time once.
-            base.Draw(position, duration, time);
-        }
-
         public override void Draw(Vector position, float duration, float time, DrawAlignment alignment, float height, float width, float red, float green, float blue, float alpha, DrawBlending blending, float angle)
         {
             _elapsed += duration;
@@ -109,12 +103,6 @@ namespace Yuyuko
             : base(target)
         {
             _period = period;
-        }
-
-        public override void Draw(Vector position, float duration, float time)
-        {
-            // The short form goes on to the full one, which counts the time once.
-            base.Draw(position, duration, time);
         }
 
         public override void Draw(Vector position, float duration, float time, DrawAlignment alignment, float height, float width, float red, float green, float blue, float alpha, DrawBlending blending, float angle)

@@ -428,11 +428,5 @@ namespace Yuyuko
             : base(parent, collideRadius, drawWidth, drawHeight, position, drawable)
         {
         }
-
-        public override void Draw(float duration, float time)
-        {
-            _drawable.Draw(Position + GameContext.Current.Offset, duration, time, DrawAlignment.Centre, _drawHeight, _drawWidth,
-                _drawable.Red, _drawable.Green, _drawable.Blue, _drawable.Alpha, _drawable.Blending, 0f);
-        }
     }
 }

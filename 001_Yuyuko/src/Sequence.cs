@@ -124,11 +124,12 @@ namespace Yuyuko
 
             SequenceItem<T> prev = SequenceItem<T>.Empty;
             if (_sequence.Count > 0)
+            {
                 prev = _sequence[_sequence.Count-1];
+                prev._next = sItem;
+            }
 
             sItem._previous = prev;
-            if (prev != SequenceItem<T>.Empty)
-                prev._next = sItem;
 
             _sequence.Add(sItem);
 

@@ -218,10 +218,7 @@ namespace Yuyuko
         /// </summary>
         public Vector Multiply(int a)
         {
-            if (a == 0)
-                return Empty;
-
-            return CreatePolar(this.Length * Math.Abs(a), a < 0 ? this.Angle + _HalfCircle : this.Angle);
+            return Multiply((float)a);
         }
 
         public Vector Multiply(float a)

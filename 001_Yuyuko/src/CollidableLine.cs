@@ -46,20 +46,20 @@ namespace Yuyuko
         /// </summary>
         public override bool Collide(CollidableSphere target)
         {
-            Vector AO = target.Position - this.Position;
-            float aperpOdotb = AO.ScalarProjection(Displacement.PerVector());
+            Vector toCentre = target.Position - this.Position;
+            float perpendicularDistance = toCentre.ScalarProjection(Displacement.PerVector());
 
             // perpendicular near
-            if (Math.Abs(aperpOdotb) > target.Radius + Width / 2f)
+            if (Math.Abs(perpendicularDistance) > target.Radius + Width / 2f)
             {
                 return false;
             }
 
 
-            float aOdotb = AO.ScalarProjection(Displacement);
+            float distanceAlong = toCentre.ScalarProjection(Displacement);
 
             // parallel near
-            if (aOdotb > Displacement.Length + target.Radius || aOdotb < 0 - target.Radius)
+            if (distanceAlong > Displacement.Length + target.Radius || distanceAlong < -target.Radius)
             {
                 return false;
             }

@@ -38,7 +38,7 @@ namespace Yuyuko
         {
 
             // check the bounding box of the circles
-            float xySumSquared = (float)Math.Pow(target.Radius + _radius, 2);
+            float radiusSumSquared = (float)Math.Pow(target.Radius + _radius, 2);
 
             // Check the bounding box of the two circles
             float xDistance = Math.Abs(target.Position.X - this.Position.X);
@@ -54,8 +54,8 @@ namespace Yuyuko
             }
 
             // bounding box check passed, now circle vs. circle
-            float radiusSumSquared = (float)(Math.Pow(xDistance, 2) + Math.Pow(yDistance, 2));
-            if (radiusSumSquared < xySumSquared)
+            float distanceSquared = (float)(Math.Pow(xDistance, 2) + Math.Pow(yDistance, 2));
+            if (distanceSquared < radiusSumSquared)
             {
                 return true;
             }

@@ -82,20 +82,20 @@ namespace Yuyuko
             SequenceItem<Vector> curr = this._nodes.GetSequenceItem(time);
             // Offset into the current segment; the node's duration normalises it to a fraction
             // between 0 and 1.
-            float src = this._nodes.GetSequenceTime(time) - curr.Begin;
-            Vector zero = curr.Previous.Data != null ? curr.Previous.Data : Vector.Empty;
+            float progress = this._nodes.GetSequenceTime(time) - curr.Begin;
+            Vector start = curr.Previous.Data != null ? curr.Previous.Data : Vector.Empty;
             Vector end = curr.Data != null ? curr.Data : Vector.Empty;
 
-            Vector movementSoFar = (src > 0) ?
-                (end - zero) * (src / curr.Duration)
+            Vector movementSoFar = (progress > 0) ?
+                (end - start) * (progress / curr.Duration)
                 : Vector.Empty;
 
             // The target point is offset plus previous node plus progress along the segment, minus
             // the current position.
-            Vector rel = ((movementSoFar + this._offset + zero) - this.Parent.Position);
+            Vector toTarget = ((movementSoFar + this._offset + start) - this.Parent.Position);
 
             // Velocity is set to reach the target in one frame; a zero duration divides by zero.
-            this.Parent.Velocity = rel * (1 / duration); 
+            this.Parent.Velocity = toTarget * (1 / duration); 
         }
 
         /// <summary>Adds a node to the move list</summary>
@@ -141,16 +141,15 @@ namespace Yuyuko
         {
             float x = Parent.Position.X;
             float y = Parent.Position.Y;
-            float radius = (float)_radius;
 
             float top, bottom, left, right;
             System.Drawing.Rectangle arena = GameContext.Current.Arena;
             // The arena is taken as running from 0 to its width and height, with radius as the
             // margin on every side.
-            top = (float)arena.Height - radius;
-            left = radius;
-            right = (float)GameContext.Current.Arena.Width - radius;
-            bottom = radius;
+            top = arena.Height - _radius;
+            left = _radius;
+            right = GameContext.Current.Arena.Width - _radius;
+            bottom = _radius;
 
             if (x < left)
             {

@@ -53,20 +53,17 @@ namespace Yuyuko
             // Texturing is disabled so the quad is filled with the plain colour.
             Gl.glDisable(Gl.GL_TEXTURE_2D);
             Gl.glBegin(Gl.GL_QUADS);
-            Rectangle screen = GameContext.Current.Screen;
 
-            // y takes position.X plus width and z takes position.Y, so x..y spans horizontally and
-            // z..w spans vertically.
-            float x = (float)position.X,
-                y = (float)position.X + width,
-                z = (float)position.Y,
-                w = (float)position.Y + height;
+            float left = position.X,
+                right = position.X + width,
+                bottom = position.Y,
+                top = position.Y + height;
 
             Gl.glColor4f(red, green, blue, alpha);
-            Gl.glVertex3f(x, z, 0f);
-            Gl.glVertex3f(y, z, 0f);
-            Gl.glVertex3f(y, w, 0f);
-            Gl.glVertex3f(x, w, 0f);
+            Gl.glVertex3f(left, bottom, 0f);
+            Gl.glVertex3f(right, bottom, 0f);
+            Gl.glVertex3f(right, top, 0f);
+            Gl.glVertex3f(left, top, 0f);
             Gl.glEnd();
         }
     }

@@ -129,13 +129,13 @@ namespace Yuyuko
         {
             get
             {
-                int r, g, b, a;
-                r = (int)(_alpha * 255);
-                g = (int)(_red * 255);
-                b = (int)(_green * 255);
-                a = (int)(_blue * 255);
+                int a, r, g, b;
+                a = (int)(_alpha * 255);
+                r = (int)(_red * 255);
+                g = (int)(_green * 255);
+                b = (int)(_blue * 255);
 
-                return Color.FromArgb(r, g, b, a);
+                return Color.FromArgb(a, r, g, b);
             }
             set
             {

@@ -95,20 +95,20 @@ namespace Yuyuko
         }
 
         /// <summary>
-        /// The getter maps alpha, red, green, blue into the arguments of Color.FromArgb, while the
-        /// setter reads R, G, B and A, so a round trip does not return the same colour.
+        /// The getter passes alpha, red, green and blue to Color.FromArgb in that order, the same
+        /// channels the setter reads back, to within a 255th.
         /// </summary>
         public Color Colour
         {
             get
             {
-                int r, g, b, a;
-                r = (int)(_alpha * 255);
-                g = (int)(_red * 255);
-                b = (int)(_green * 255);
-                a = (int)(_blue * 255);
+                int a, r, g, b;
+                a = (int)(_alpha * 255);
+                r = (int)(_red * 255);
+                g = (int)(_green * 255);
+                b = (int)(_blue * 255);
 
-                return Color.FromArgb(r, g, b, a);
+                return Color.FromArgb(a, r, g, b);
             }
             set
             {

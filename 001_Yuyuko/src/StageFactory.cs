@@ -24,7 +24,7 @@ namespace Yuyuko
         /// </summary>
         public Stage GetStage()
         {
-            System.Text.StringBuilder _debug = new System.Text.StringBuilder();
+            System.Text.StringBuilder log = new System.Text.StringBuilder();
             try
             {
                 Stage stage = new Stage(_script.Type);
@@ -35,7 +35,7 @@ namespace Yuyuko
                     StageEvent e = evt.GetStageEventFactory().GetStageEvent(stage);
                     stage._allEvents.Add(e);
 
-                    _debug.AppendLine("Adding event.");
+                    log.AppendLine("Adding event.");
 
                     // Only events with no requirements start pending; the rest depend on other
                     // events.
@@ -45,7 +45,7 @@ namespace Yuyuko
                     }
                 }
 
-                _debug.AppendLine("Finished adding events.");
+                log.AppendLine("Finished adding events.");
 
                 foreach (KeyValuePair<int, string> kv in _script.LabelOrder)
                 {
@@ -55,37 +55,37 @@ namespace Yuyuko
                     {
                         // The label marker's index is one less than its first event's index, so it
                         // sorts just ahead of that event.
-                        StageEvent sevt = new StageEvent(stage, events[0].Index - 1, null);
-                        sevt.Conditions.Add(new LabelCondition(key));
-                        stage._allEvents.Add(sevt);
+                        StageEvent labelEvent = new StageEvent(stage, events[0].Index - 1, null);
+                        labelEvent.Conditions.Add(new LabelCondition(key));
+                        stage._allEvents.Add(labelEvent);
 
-                        _debug.AppendLine("Adding label " + key + events.Count);
+                        log.AppendLine("Adding label " + key + events.Count);
 
                         foreach (StageEventScript evt in events)
                         {
                             StageEvent stageEvt = evt.GetStageEventFactory().GetStageEvent(stage);
-                            bool hasTimed = true;
+                            bool untimed = true;
                             foreach (StageCondition condition in stageEvt.Conditions)
                             {
                                 if (condition is TimedStageCondition)
                                 {
-                                    hasTimed = false;
+                                    untimed = false;
                                 }
                             }
 
-                            // The flag is true when no TimedStageCondition exists yet; such events
-                            // then fire with zero delay after the label marker, as its dependents.
-                            if (hasTimed)
+                            // Events with no TimedStageCondition fire with zero delay after the label
+                            // marker, as its dependents.
+                            if (untimed)
                             {
-                                stageEvt.Conditions.Add(new TimedStageCondition(stageEvt, sevt, 0f));
-                                sevt.DependentEvents.Add(stageEvt);
+                                stageEvt.Conditions.Add(new TimedStageCondition(stageEvt, labelEvent, 0f));
+                                labelEvent.DependentEvents.Add(stageEvt);
                             }
 
                             stage._allEvents.Add(stageEvt);
-                            _debug.AppendLine("Adding label event.");
+                            log.AppendLine("Adding label event.");
                         }
 
-                        stage._labels.Add(sevt);
+                        stage._labels.Add(labelEvent);
                     }
                 }
 
@@ -96,7 +96,7 @@ namespace Yuyuko
                 if (_script != null)
                 {
                     throw new YuyukoException(ex, "Error creating Stage {0} {1}\r\nStage Construction Log:\r\n",
-                        _script.Name, _debug.ToString());
+                        _script.Name, log.ToString());
                 }
                 else
                 {

@@ -28,7 +28,6 @@ namespace Yuyuko
             string textureName = baseNode.Attributes["Texture"].Value;
             // Text drawing and size checks fall back to the space glyph, so a loaded font must
             // define ' ' or unknown characters throw.
-            FileInfo fileInfo = new FileInfo(fileName);
             _texture = TextureCache.GetTexture(textureName);
 
             // Load Glyphs
@@ -220,7 +219,7 @@ namespace Yuyuko
             // Widths are scaled by the ratio of the requested height to the row height, for
             // example 12 / 24 = 0.5.
             float scale = (float)textHeight / _rowHeight;
-            float xPosition = 0, lastXPosition = 0, width = 0;
+            float height = 0, maxWidth = 0, width = 0;
 
             text = FormatText(text);
 
@@ -238,16 +237,16 @@ namespace Yuyuko
                     width += glyphData.Width * scale;
 
                 }
-                if (lastXPosition < width)
-                    lastXPosition = width;
+                if (maxWidth < width)
+                    maxWidth = width;
 
-                // Despite its name, this accumulates the height: one scaled row per line.
-                xPosition += _rowHeight * scale;
+                // One scaled row per line.
+                height += _rowHeight * scale;
                 width = 0;
             }
 
             // Both sizes are rounded up to whole pixels.
-            return new Rectangle(0, 0, (int)Math.Ceiling(lastXPosition), (int)Math.Ceiling(xPosition));
+            return new Rectangle(0, 0, (int)Math.Ceiling(maxWidth), (int)Math.Ceiling(height));
         }
 
         /// <summary>
@@ -491,9 +490,9 @@ namespace Yuyuko
             textureAtt.Value = fileInfo.Name;
             el.Attributes.Append(textureAtt);
 
-            XmlAttribute heiattAt = doc.CreateAttribute("RowHeight");
-            heiattAt.Value = _rowHeight.ToString();
-            el.Attributes.Append(heiattAt);
+            XmlAttribute rowHeightAtt = doc.CreateAttribute("RowHeight");
+            rowHeightAtt.Value = _rowHeight.ToString();
+            el.Attributes.Append(rowHeightAtt);
 
             doc.Save(fileName);
         }

@@ -30,10 +30,10 @@ namespace Yuyuko.Behaviours
             {
                 // determine desired angle
                 float toTarget = _target.GetTargetDirection(Parent.Position).Angle;
-                float velocity = Parent.Velocity.Angle;
+                float heading = Parent.Velocity.Angle;
 
                 // compute turn amount
-                float turnAmount = toTarget - velocity;
+                float turnAmount = toTarget - heading;
                 if (turnAmount > 180)
                 {
                     turnAmount -= 360;

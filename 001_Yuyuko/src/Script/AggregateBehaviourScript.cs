@@ -25,14 +25,14 @@ namespace Yuyuko.Script
         {
             try
             {
-                AggregateBehaviourScript abs = new AggregateBehaviourScript();
-                foreach (XmlNode x in source)
+                AggregateBehaviourScript result = new AggregateBehaviourScript();
+                foreach (XmlNode node in source)
                 {
                     // Behaviours stay in source order, so the order in the XML is the order they
                     // appear in Behaviours.
-                    abs._behaviours.Add(ActionScript.Load(x));
+                    result._behaviours.Add(ActionScript.Load(node));
                 }
-                return abs;
+                return result;
             }
             catch (Exception ex)
             {
@@ -40,11 +40,11 @@ namespace Yuyuko.Script
                 {
                     // Starts null; concatenating onto null in C# gives the first node's text
                     // unchanged.
-                    string raw = null;
-                    foreach (XmlNode x in source)
-                        raw += x.OuterXml;
+                    string sourceXml = null;
+                    foreach (XmlNode node in source)
+                        sourceXml += node.OuterXml;
 
-                    throw new YuyukoXmlException(ex, raw, "Error loading AggregateBehaviourScript");
+                    throw new YuyukoXmlException(ex, sourceXml, "Error loading AggregateBehaviourScript");
                 }
                 else
                     throw new YuyukoXmlException(ex, null, "Source XML is null");

@@ -41,11 +41,11 @@ namespace Yuyuko.Script
             XmlNode spriteNode = source.SelectSingleNode("./sprite");
             script._sprite = SpriteScript.Load(spriteNode);
             // Behaviours are loaded as action scripts in document order.
-            XmlNodeList bNodes = source.SelectNodes("./behaviour");
-            foreach (XmlNode node in bNodes)
+            XmlNodeList behaviourNodes = source.SelectNodes("./behaviour");
+            foreach (XmlNode node in behaviourNodes)
             {
-                ActionScript b = ActionScript.Load(node);
-                script._behaviours.Add(b);
+                ActionScript behaviour = ActionScript.Load(node);
+                script._behaviours.Add(behaviour);
             }
             return script;
         }

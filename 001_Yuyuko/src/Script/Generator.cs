@@ -227,7 +227,7 @@ namespace Yuyuko.Script
 
         public override float GetNumber()
         {
-            return GetValue() ? (float)1 : (float)0;
+            return GetValue() ? 1f : 0f;
         }
 
         public override string GetString()
@@ -245,9 +245,9 @@ namespace Yuyuko.Script
 
         public SineGenerator(string period)
         {
-            float pi;
+            float seconds;
             // Text that does not parse gives multiplier 1, which is a period of 2π rather than 1.
-            if (!Single.TryParse(period, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out pi))
+            if (!Single.TryParse(period, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out seconds))
             {
                 _multiplier = 1;
             }
@@ -255,7 +255,7 @@ namespace Yuyuko.Script
             {
                 // Period in game seconds; for example period 4 gives one full sine cycle every 4
                 // seconds.
-                _multiplier = (float)((2.0 * Math.PI) / pi);
+                _multiplier = (float)((2.0 * Math.PI) / seconds);
             }
         }
 

@@ -22,12 +22,12 @@ namespace Yuyuko.Script
         {
             try
             {
-                PlayerScript factory = new PlayerScript();
-                factory.LoadEntityScript(source);
+                PlayerScript script = new PlayerScript();
+                script.LoadEntityScript(source);
 
                 // Type comes from the "type" property. A null type selects the standard player.
-                factory._type = factory.Properties.ContainsKey("type") ? factory.Properties["type"] : null;
-                return factory;
+                script._type = script.Properties.ContainsKey("type") ? script.Properties["type"] : null;
+                return script;
             }
             catch (Exception ex)
             {

@@ -64,8 +64,8 @@ namespace Yuyuko.Script
 		
 		public static StageScript Load(XmlNode source)
 		{
-			StageScript ss = new StageScript();
-			ss.LoadParameterisedScriptElement(source);
+			StageScript script = new StageScript();
+			script.LoadParameterisedScriptElement(source);
 
 			// Top-level events are numbered from 1, and labelled events continue the same count,
 			// so indexes are unique across the whole stage.
@@ -74,7 +74,7 @@ namespace Yuyuko.Script
             foreach (XmlNode node in source.SelectNodes(@"./event"))
 			{
 				index++;
-				ss._events.Add(StageEventScript.Load(node, index));
+				script._events.Add(StageEventScript.Load(node, index));
 			}
 
 			foreach (XmlNode labelNode in source.SelectNodes(@"./label"))
@@ -98,15 +98,15 @@ namespace Yuyuko.Script
 					// Normalise the event indexes to be sure they're in the right order.
 					labelEvents.Sort(delegate(StageEventScript a, StageEventScript b) { return (a.Index - b.Index); } );
 					
-					ss.Labels.Add(label, labelEvents);
+					script.Labels.Add(label, labelEvents);
 					// A duplicate label name throws here; labels with no events are never added.
-					ss.LabelOrder.Add(labelEventStart, label);
+					script.LabelOrder.Add(labelEventStart, label);
 				}
 			}
 			
 			// A missing type attribute throws at this point, after all events have loaded.
-			ss._type = ss.Properties["type"];	
-			return ss;
+			script._type = script.Properties["type"];	
+			return script;
 		}
 
 		public StageFactory GetStageFactory()

@@ -10,10 +10,10 @@ namespace Yuyuko.Script
         {
             try
             {
-                TextureScript factory = new TextureScript();
-                factory.LoadScriptElement(source);
+                TextureScript script = new TextureScript();
+                script.LoadScriptElement(source);
 
-                return factory;
+                return script;
             }
             catch (Exception ex)
             {
@@ -44,8 +44,7 @@ namespace Yuyuko.Script
         /// </summary>
         public Texture GetTexture()
         {
-            Texture texture = TextureCache.GetTexture(Value.GetString());
-            return texture;
+            return TextureCache.GetTexture(Value.GetString());
         }
 
 

@@ -35,14 +35,14 @@ namespace Yuyuko
                 entity.AddCheck(checkScript.GetCheckFactory().GetCheck(entity));
             }
 
-            foreach (string s in _script.Events.Keys)
+            foreach (string eventName in _script.Events.Keys)
             {
                 // The event is registered before its actions are attached to it.
-                entity.AddEvent(s);
-                List<ActionScript> actions = _script.Events[s];
+                entity.AddEvent(eventName);
+                List<ActionScript> actions = _script.Events[eventName];
                 foreach (ActionScript actionScript in actions)
                 {
-                    entity.AddEventAction(s, actionScript.GetActionFactory().GetAction(entity));
+                    entity.AddEventAction(eventName, actionScript.GetActionFactory().GetAction(entity));
                 }
             }
 

@@ -11,13 +11,12 @@ namespace Yuyuko
         /// </summary>
         public static object LoadPlugin(string assemblyName, string className, Type pluginType)
         {
-            Assembly a = Assembly.Load(assemblyName);
-            Type type = a.GetType(className);
+            Assembly assembly = Assembly.Load(assemblyName);
+            Type type = assembly.GetType(className);
             if (!pluginType.IsAssignableFrom(type))
                 throw new Exception( string.Format( "Type {0} is not derived from {1}!", className, pluginType.Name ) );
             // Creation ignores case here, while GetType above matched case-sensitively.
-            object result = a.CreateInstance(className, true);
-            return result;
+            return assembly.CreateInstance(className, true);
         }
     }
 }

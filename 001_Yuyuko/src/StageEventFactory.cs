@@ -16,20 +16,18 @@ namespace Yuyuko
         {
             try
             {
-                StageEvent stageEvent;
+                StageEvent stageEvent = new StageEvent(parent, _script.Index, _script.Tag);
 
-                stageEvent = new StageEvent(parent, _script.Index, _script.Tag);
-
-                foreach (ActionScript s in _script.Actions)
+                foreach (ActionScript action in _script.Actions)
                 {
                     // Actions are bound to the root entity, not to the stage.
-                    stageEvent.Actions.Add(s.GetActionFactory().GetAction(GameContext.Current.Root));
+                    stageEvent.Actions.Add(action.GetActionFactory().GetAction(GameContext.Current.Root));
                 }
 
-                foreach (StageConditionScript c in _script.Conditions)
+                foreach (StageConditionScript condition in _script.Conditions)
                 {
                     // Conditions are built after the event exists, so they can refer back to it.
-                    stageEvent.Conditions.Add(c.GetFactory().GetStageCondition(stageEvent));
+                    stageEvent.Conditions.Add(condition.GetFactory().GetStageCondition(stageEvent));
                 }
 
                 return stageEvent;

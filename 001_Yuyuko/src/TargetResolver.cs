@@ -94,9 +94,9 @@ namespace Yuyuko
         private static ITarget ResolveAngleTarget(Script.TargetScript target, Entity parent)
         {
             ITarget baseTarget = ResolveTarget(target.GetParameter("target"), parent);
-            Script.IGenerator offset = target.GetParameter("angle").Value;
+            Script.IGenerator angle = target.GetParameter("angle").Value;
 
-            return new AngleTarget(baseTarget, offset);
+            return new AngleTarget(baseTarget, angle);
         }
 
         private static ITarget ResolveVelocityTarget(Script.TargetScript target, Entity parent)

@@ -19,9 +19,9 @@ namespace Yuyuko
 
 		private static int generateId()
 		{
-            int[] dummy = new int[1];
-			Gl.glGenTextures(1, dummy);
-			return dummy[0];
+            int[] ids = new int[1];
+			Gl.glGenTextures(1, ids);
+			return ids[0];
 		}
         /// <summary>
         /// Wraps a GL texture that already exists; the sizes are taken as they are given, with no
@@ -44,9 +44,9 @@ namespace Yuyuko
             OriginalHeight = bitmap.Height; 
 			Id = generateId();
 						
-			int glEnum;
+			int pixelFormat;
 			int bytesPerPixel;
-            int format;
+            int internalFormat;
 
             bool textureCompression = GameContext.TextureCompression && Gl.IsExtensionSupported("GL_ARB_texture_compression");
 
@@ -55,13 +55,13 @@ namespace Yuyuko
             switch (bitmap.PixelFormat)
 			{
 				case PixelFormat.Format24bppRgb:
-					glEnum = Gl.GL_BGR;
-					format = textureCompression ? Gl.GL_COMPRESSED_RGB_ARB : Gl.GL_RGB;
+					pixelFormat = Gl.GL_BGR;
+					internalFormat = textureCompression ? Gl.GL_COMPRESSED_RGB_ARB : Gl.GL_RGB;
 					bytesPerPixel = 3;
 					break;
 				case PixelFormat.Format32bppArgb:
-					glEnum = Gl.GL_BGRA;
-                    format = textureCompression ? Gl.GL_COMPRESSED_RGBA_ARB : Gl.GL_RGBA;
+					pixelFormat = Gl.GL_BGRA;
+                    internalFormat = textureCompression ? Gl.GL_COMPRESSED_RGBA_ARB : Gl.GL_RGBA;
 					bytesPerPixel = 4;
 					break;
                 default:
@@ -111,9 +111,9 @@ namespace Yuyuko
 
             // The array is pinned so the GC cannot move it while GL reads it; it is freed as soon
             // as the upload returns.
-            System.Runtime.InteropServices.GCHandle h = System.Runtime.InteropServices.GCHandle.Alloc(data, System.Runtime.InteropServices.GCHandleType.Pinned);
-            Gl.glTexImage2D(Gl.GL_TEXTURE_2D, 0, format, TextureWidth, TextureHeight, 0, glEnum, Gl.GL_UNSIGNED_BYTE, h.AddrOfPinnedObject());
-            h.Free();
+            System.Runtime.InteropServices.GCHandle handle = System.Runtime.InteropServices.GCHandle.Alloc(data, System.Runtime.InteropServices.GCHandleType.Pinned);
+            Gl.glTexImage2D(Gl.GL_TEXTURE_2D, 0, internalFormat, TextureWidth, TextureHeight, 0, pixelFormat, Gl.GL_UNSIGNED_BYTE, handle.AddrOfPinnedObject());
+            handle.Free();
         }
 	}
 }

@@ -32,12 +32,12 @@ namespace Yuyuko.IO
 			BinaryReader br = new BinaryReader(gs);
 			int totalSize = 0;
 			
-			byte[] h = new byte[6];
-			br.Read(h, 0, 6);
+			byte[] fileHeader = new byte[6];
+			br.Read(fileHeader, 0, 6);
 			
 			for(int i=0; i < 6; i++)
 			{
-				if (h[i] != header[i])
+				if (fileHeader[i] != header[i])
 				{
 					// Any mismatch in the six header bytes rejects the file before the manifest is
 					// read.
@@ -54,18 +54,17 @@ namespace Yuyuko.IO
 				int start = br.ReadInt32();
 				int length = br.ReadInt32();
 				
-				ArchiveFileItem afi = default(ArchiveFileItem);
-				afi.fileName = fileName.ToString();
-				afi.length = length;
-				afi.offset = start;
+				ArchiveFileItem item = default(ArchiveFileItem);
+				item.fileName = fileName;
+				item.length = length;
+				item.offset = start;
 				
-				_manifest.Add(afi.fileName, afi);
+				_manifest.Add(item.fileName, item);
 				// The data size is the sum of the entry lengths, so offsets must point inside one
 				// block with no gaps past that total.
-				totalSize += afi.length;
+				totalSize += item.length;
 			}
 			
-			_data = new byte[totalSize];
 			_data = br.ReadBytes(totalSize);
 			br.Close();
 		}
@@ -87,11 +86,8 @@ namespace Yuyuko.IO
 				bw.Write(item.length);
 			}
 			
-			int totalData = 0;
-			
 			for (int i=0; i < _data.Length; i++)
 			{
-				totalData++;
 				bw.Write(_data[i]);
 			}
 
@@ -142,13 +138,13 @@ namespace Yuyuko.IO
 		public void PutFile(string name)
 		{
 			BinaryReader br = new BinaryReader(new FileStream(name, FileMode.Open, System.IO.FileAccess.Read));
-			ArrayList a = new ArrayList();
+			ArrayList bytes = new ArrayList();
 			
 			try
 			{
 				while (true)
 				{
-					a.Add(br.ReadByte());
+					bytes.Add(br.ReadByte());
 				}
 			}
 			catch (EndOfStreamException)
@@ -157,7 +153,7 @@ namespace Yuyuko.IO
 			br.Close();
 			
 			// The name given is both the disk path and the archive key.
-			PutFile(name, (byte[])a.ToArray(typeof(byte)));
+			PutFile(name, (byte[])bytes.ToArray(typeof(byte)));
 
 		}
 		

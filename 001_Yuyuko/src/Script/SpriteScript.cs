@@ -431,14 +431,14 @@ namespace Yuyuko.Script
         /// <returns>The generated FaceTargetModifier</returns>
         public IDrawable ResolveFaceTarget (Entity parent)
         {
-            SpriteScript target = (this.GetParameter("sprite") as SpriteScript);
-            if (target == null)
+            SpriteScript spriteScript = (this.GetParameter("sprite") as SpriteScript);
+            if (spriteScript == null)
                 return new BlankDrawable();
 
             // The target is resolved once per created drawable, bound to this parent.
-            ITarget targetGenerator = TargetResolver.ResolveTarget(this.GetParameter("target"), parent);
+            ITarget target = TargetResolver.ResolveTarget(this.GetParameter("target"), parent);
 
-            FaceTargetModifier result = new FaceTargetModifier(targetGenerator, target.GetDrawable(parent));
+            FaceTargetModifier result = new FaceTargetModifier(target, spriteScript.GetDrawable(parent));
             return this.SetUpDrawable(parent, result);
         }
     }

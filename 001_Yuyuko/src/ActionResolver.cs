@@ -776,9 +776,7 @@ namespace Yuyuko
             int speed = Convert.ToInt32(script.GetNumberParam("speed"));
             int turnangle = Convert.ToInt32(script.GetNumberParam("turnangle"));
 
-            Behaviour behaviour = new HomingMoveBehaviour(parent, target, speed, turnangle);
-
-            return behaviour;
+            return new HomingMoveBehaviour(parent, target, speed, turnangle);
         }
 
         private static Behaviour ResolveSpawnWave(ActionScript script, Entity parent)

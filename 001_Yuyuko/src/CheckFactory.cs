@@ -66,56 +66,49 @@ namespace Yuyuko
         {
             float radius = _script.GetNumberParam("radius");
 
-            BounceMoveCheck behaviour = new BounceMoveCheck(parent, radius);
-            return behaviour;
+            return new BounceMoveCheck(parent, radius);
         }
 
         Check ResolveBounds(Entity parent)
         {
             float tolerance = _script.GetNumberParam("tolerance");
 
-            BoundsRemovalCheck check = new BoundsRemovalCheck(parent, tolerance);
-            return check;
+            return new BoundsRemovalCheck(parent, tolerance);
         }
 
         Check ResolveLeft(Entity parent)
         {
             float x = _script.GetNumberParam("x");
 
-            LeftRemovalCheck check = new LeftRemovalCheck(parent, x);
-            return check;
+            return new LeftRemovalCheck(parent, x);
         }
 
         Check ResolveRight(Entity parent)
         {
             float x = _script.GetNumberParam("x");
 
-            RightRemovalCheck check = new RightRemovalCheck(parent, x);
-            return check;
+            return new RightRemovalCheck(parent, x);
         }
 
         Check ResolveAbove(Entity parent)
         {
             float y = _script.GetNumberParam("y");
 
-            AboveRemovalCheck check = new AboveRemovalCheck(parent, y);
-            return check;
+            return new AboveRemovalCheck(parent, y);
         }
 
         Check ResolveBelow(Entity parent)
         {
             float y = _script.GetNumberParam("y");
 
-            BelowRemovalCheck check = new BelowRemovalCheck(parent, y);
-            return check;
+            return new BelowRemovalCheck(parent, y);
         }
 
         Check ResolveTimeout(Entity parent)
         {
             float timeout = _script.GetNumberParam("timeout");
 
-            TimeoutCheck check = new TimeoutCheck(parent, timeout);
-            return check;
+            return new TimeoutCheck(parent, timeout);
         }
     }
 }

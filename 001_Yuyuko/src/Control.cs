@@ -220,7 +220,6 @@ namespace Yuyuko
             _controlDegree[control] = 0;
             _keyControlState[control] = false;
 
-            _controlDegree[control] = 0;
             FireControlUp(control, false, 0);
             FireControlChange(control, false, 0);
         }
@@ -250,7 +249,6 @@ namespace Yuyuko
             _controlDegree[control] = 1;
             _keyControlState[control] = true;
 
-            _controlDegree[control] = 1;
             FireControlDown(control, true, 1);
             FireControlChange(control, true, 1);
         }
@@ -298,7 +296,7 @@ namespace Yuyuko
         /// </summary>
         public static void PollJoystick()
         {
-            float axis = (float)joystick.GetAxisPosition(JoystickAxis.Horizontal);
+            float axis = joystick.GetAxisPosition(JoystickAxis.Horizontal);
             if (axis > 0.7)
             {
                 // Events fire before the state is updated, so these checks compare against the
@@ -349,7 +347,7 @@ namespace Yuyuko
                 SetJoystickControlDegree((int)Controls.Right, 0);
             }
 
-            axis = (float)joystick.GetAxisPosition(JoystickAxis.Vertical);
+            axis = joystick.GetAxisPosition(JoystickAxis.Vertical);
             if (axis > 0.7)
             {
                 if (GetControlState(Controls.Up))

@@ -16,7 +16,7 @@ namespace Yuyuko
 
         public override void Draw(Vector position, float duration, float time, DrawAlignment alignment, float height, float width, float red, float green, float blue, float alpha, DrawBlending blending, float angle)
         {
-            base.Draw(position, duration, time, alignment, height, width, red, green, blue, alpha, blending, (float)_parent.Velocity.Angle);
+            base.Draw(position, duration, time, alignment, height, width, red, green, blue, alpha, blending, _parent.Velocity.Angle);
         }
     }
 
@@ -42,7 +42,7 @@ namespace Yuyuko
             // The angle grows without bound: speed times total elapsed duration since construction
             // or the last Reset.
             _elapsed += duration;
-            base.Draw(position, duration, time, alignment, height, width, red, green, blue, alpha, blending, (float)(_speed * _elapsed));
+            base.Draw(position, duration, time, alignment, height, width, red, green, blue, alpha, blending, _speed * _elapsed);
         }
 
         public override void Reset()
@@ -78,7 +78,7 @@ namespace Yuyuko
             {
                 // For example, with a period of 2 and 0.5 elapsed, a base alpha of 0.8 becomes
                 // 0.2. A zero period gives infinity, which the cap turns into the base alpha.
-                float result = (float)(base.Alpha*(_elapsed/_period));
+                float result = base.Alpha*(_elapsed/_period);
 				return result <= base.Alpha ? result : base.Alpha;
             }
             set
@@ -117,7 +117,7 @@ namespace Yuyuko
             {
                 // Fades linearly to zero over the period; for example 1.5 elapsed of 2 leaves a
                 // quarter of the base alpha.
-                float result = (float)(base.Alpha * (1 - _elapsed / _period));
+                float result = base.Alpha * (1 - _elapsed / _period);
                 return result >= 0 ? result : 0;
             }
             set

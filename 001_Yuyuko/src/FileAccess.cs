@@ -109,9 +109,7 @@ namespace Yuyuko
 
             if (File.Exists(_path + fileName))
             {
-                string fullPath = _path + fileName;                
-                Bitmap cachedBitmap = new Bitmap(fullPath);
-                return cachedBitmap;
+                return new Bitmap(_path + fileName);
             }
 
             foreach (ArchiveFile archive in _archives)
@@ -189,9 +187,7 @@ namespace Yuyuko
         {
             DirectoryInfo dirInfo = new DirectoryInfo(path);
 
-            string[] list = ListFiles(dirInfo, extension, recursive, ".").ToArray();
-
-            return list;
+            return ListFiles(dirInfo, extension, recursive, ".").ToArray();
         }
 
         /// <summary>

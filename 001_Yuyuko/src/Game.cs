@@ -88,7 +88,7 @@ namespace Yuyuko
             // Initialise runs after the GL context exists, so overrides may load textures.
             Initialise();
 
-            Events.Tick += new EventHandler<TickEventArgs>(Tick);
+            Events.Tick += Tick;
             // Events.Run blocks until the application quits.
             Events.Run();
         }
@@ -350,7 +350,7 @@ namespace Yuyuko
         {
             // TimeBase scales real time, so 0.5 runs the game at half speed; both logic and
             // drawing get the scaled values.
-            float duration = (float)e.SecondsElapsed * GameState.Current.TimeBase;
+            float duration = e.SecondsElapsed * GameState.Current.TimeBase;
             float time = lastFrameTime + duration;
 
             // Logic runs before Draw, so each frame shows the state after this tick's update.

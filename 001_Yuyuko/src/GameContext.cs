@@ -187,11 +187,11 @@ namespace Yuyuko
 		public void PlayMusic(string name, float period)
 		{
 			Music music = MusicCache.GetMusic(name);
-			SdlDotNet.Audio.MusicPlayer.CurrentMusic = music;
+			MusicPlayer.CurrentMusic = music;
 			// Period is in seconds and SDL takes milliseconds; 1.5 becomes 1500. A loop count of
 			// -1 repeats the track indefinitely.
-			SdlDotNet.Audio.MusicPlayer.FadeIn(-1, (int)Math.Round(period*1000));
-			SdlDotNet.Audio.MusicPlayer.QueuedMusic = music;
+			MusicPlayer.FadeIn(-1, (int)Math.Round(period*1000));
+			MusicPlayer.QueuedMusic = music;
 		}
 
 		public void StopMusic()

@@ -26,9 +26,9 @@ namespace Yuyuko
         public void StartNestedState(IGameState newState)
         {
             _child = newState;
-            // The double cast lets the abstract base pass itself as IGameState; it fails at
-            // runtime if the subclass does not implement the interface.
-            _child.Parent = (IGameState)(object)this;
+            // The cast lets the abstract base pass itself as IGameState; it fails at runtime if the
+            // subclass does not implement the interface.
+            _child.Parent = (IGameState)this;
             GameState.Current = _child;
         }
 
@@ -359,7 +359,7 @@ namespace Yuyuko
             }
         }
 
-        public virtual void KeyPress(SdlDotNet.Input.Key key)
+        public virtual void KeyPress(Key key)
         {
             if (OnKeyPress != null)
             {
@@ -367,7 +367,7 @@ namespace Yuyuko
             }
         }
 
-        public virtual void KeyRelease(SdlDotNet.Input.Key key)
+        public virtual void KeyRelease(Key key)
         {
             if (OnKeyRelease != null)
             {

@@ -41,11 +41,8 @@ namespace Yuyuko
 
         private static MovementPlan ResolveVector(MovementPlanScript script, Entity parent)
         {
-            Vector vector = Vector.Empty;
             // Only the first vector is used; a script with no vectors fails here.
-            VectorScript vs = script.Vectors[0];
-            vector = vs.GetVector();
-            return new SimpleMovementPlan(parent, vector);
+            return new SimpleMovementPlan(parent, script.Vectors[0].GetVector());
         }
 
         private static MovementPlan ResolvePath(MovementPlanScript script, Entity parent)

@@ -104,22 +104,19 @@ namespace Yuyuko
             // A missing period defaults to 0.
             float period = _script.GetNumberParam("period", 0);
             string target = _script.GetStringParam("since");
-            TimedStageCondition timed = new TimedStageCondition(parent, ResolveStageEvent(target, parent), period);
-            return timed;
+            return new TimedStageCondition(parent, ResolveStageEvent(target, parent), period);
         }
 
         protected StageCondition ResolveLogic(StageEvent parent)
         {
             Script.IGenerator expression = _script.GetParameter("condition").Value;
-            StageBooleanCondition logic = new StageBooleanCondition(expression);
-            return logic;
+            return new StageBooleanCondition(expression);
         }
 
         protected StageCondition ResolveTagNotPresent(StageEvent parent)
         {
             string tag = _script.GetStringParam("tag");
-            TagNotPresentStageCondition condition = new TagNotPresentStageCondition(tag);
-            return condition;
+            return new TagNotPresentStageCondition(tag);
         }
     }
 }

@@ -22,8 +22,7 @@ namespace Yuyuko.Actions
         {
             // The condition is evaluated each time the action runs, and exactly one label is
             // jumped to.
-            bool cond = _condition.GetBool();
-            if (cond)
+            if (_condition.GetBool())
             {
                 GameState.Current.GameStage.Goto(_trueLabel);
             }

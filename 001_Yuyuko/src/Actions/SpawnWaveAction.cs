@@ -1,7 +1,6 @@
 using System;
 
 using Yuyuko.Behaviours;
-using Yuyuko.Actions;
 using Yuyuko.Script;
 
 namespace Yuyuko.Actions
@@ -10,14 +9,14 @@ namespace Yuyuko.Actions
     /// Spawns num enemies with a period time between them
     /// moving the direction specified and having the attached behaviour
     /// </summary>
-    public class SpawnWaveAction : Yuyuko.Action
+    public class SpawnWaveAction : Action
     {
         static IDrawable _empty = new SimpleRectangle(1, 1, 1, 1, 1, 0);
 
         private Behaviour _behaviour;
         private ITarget _position;
 
-        public SpawnWaveAction(Entity parent, string enemy, Script.IGenerator count, Script.IGenerator gap, VectorScript offset, IGenerator xJitter, IGenerator yJitter, ActionFactory behaviour, ITarget position, string tag)
+        public SpawnWaveAction(Entity parent, string enemy, IGenerator count, IGenerator gap, VectorScript offset, IGenerator xJitter, IGenerator yJitter, ActionFactory behaviour, ITarget position, string tag)
             : base(parent)
         {
             // A single behaviour instance is built here, so each call to Logic attaches this same

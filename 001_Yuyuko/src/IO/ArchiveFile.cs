@@ -93,7 +93,7 @@ namespace Yuyuko.IO
 
 			// A trailing zero int follows the data; the reader reads only totalSize bytes, so it
 			// never reads this value.
-			bw.Write((int)0);
+			bw.Write(0);
 			bw.Flush();
 			gs.Flush();
 			fs.Flush();

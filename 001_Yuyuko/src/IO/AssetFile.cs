@@ -198,8 +198,7 @@ namespace Yuyuko.IO
             string ext = file.Substring(lastsep + 1);
             XmlNode node = GetPath(dir);
             // Returns null if the directory exists but the file does not.
-            XmlNode retval = node.SelectSingleNode(string.Format("./file[@name='{0}'][@ext='{1}']", name, ext));
-            return retval;
+            return node.SelectSingleNode(string.Format("./file[@name='{0}'][@ext='{1}']", name, ext));
         }
 
         private AssetFileItem GetFile(string file)
@@ -282,8 +281,6 @@ namespace Yuyuko.IO
             byte[] data = SerializeImage(bitmap);
 
             // The file name is split at its last dot, so it must contain one.
-            System.IO.FileInfo info = new System.IO.FileInfo(file);
-
             XmlNode node = GetPath(path, true);
 
             AssetFileItem newItem = new AssetFileItem();
@@ -390,7 +387,6 @@ namespace Yuyuko.IO
 
         internal System.Drawing.Bitmap DeserializeImage(byte[] input)
         {
-            System.Drawing.Bitmap b;
             XmlDocument envelope = new XmlDocument();
             // External entities and DTDs are not resolved while parsing the image envelope.
             envelope.XmlResolver = null;
@@ -424,8 +420,7 @@ namespace Yuyuko.IO
             // The stream is left open because a Bitmap needs its source stream for its whole
             // lifetime.
             System.IO.MemoryStream stream = new System.IO.MemoryStream(bytes);
-            b = new System.Drawing.Bitmap(stream);
-            return b;
+            return new System.Drawing.Bitmap(stream);
         }
 
         internal byte[] SerializeImage(System.Drawing.Bitmap bitmap)

@@ -16,7 +16,7 @@ namespace Yuyuko.Script
         }
         public ActionScript() { }
 
-        public static ActionScript Load(System.Xml.XmlNode source)
+        public static ActionScript Load(XmlNode source)
         {
             try
             {

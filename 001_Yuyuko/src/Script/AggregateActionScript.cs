@@ -17,7 +17,7 @@ namespace Yuyuko.Script
             this._actions = new List<ActionScript>();
         }
 
-        public static new AggregateActionScript Load(List<XmlNode> source)
+        public static AggregateActionScript Load(List<XmlNode> source)
         {
             try
             {

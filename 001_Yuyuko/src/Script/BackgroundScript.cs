@@ -56,8 +56,7 @@ namespace Yuyuko.Script
         /// <returns>A BackgroundFactory for a background this script represents.</returns>
         public BackgroundFactory GetFactory()
         {
-            BackgroundFactory result = new BackgroundFactory(this);
-            return result;
+            return new BackgroundFactory(this);
         }
     }
 }

@@ -31,8 +31,7 @@ namespace Yuyuko.Script
         /// </summary>
         public override EntityFactory GetFactory()
         {
-            EntityFactory factory = new BonusFactory(this);
-            return factory;
+            return new BonusFactory(this);
         }
     }
 }

@@ -57,8 +57,7 @@ namespace Yuyuko.Script
         /// </summary>
         public override EntityFactory GetFactory()
         {
- 	         BulletFactory result = new BulletFactory(this);
-             return result;
+            return new BulletFactory(this);
         }
     }
 }

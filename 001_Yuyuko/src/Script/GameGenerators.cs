@@ -1,7 +1,5 @@
 using System;
 
-using Yuyuko.Script;
-
 namespace Yuyuko.Script
 {
     /// <summary>
@@ -63,7 +61,7 @@ namespace Yuyuko.Script
                     count++;
                 }
             }
-            return (float)count;
+            return count;
         }
 
         public string GetString()

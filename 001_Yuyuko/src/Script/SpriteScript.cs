@@ -269,8 +269,8 @@ namespace Yuyuko.Script
             // filled in by Load, so this check covers it.
             if (this._width != 0)
             {
-                drawable.Width = (float)this._width;
-                drawable.Height = (float)this._height;
+                drawable.Width = this._width;
+                drawable.Height = this._height;
             }
             // Colour and blending are applied on every path that calls this, overwriting values
             // the inner drawable set itself.
@@ -299,8 +299,7 @@ namespace Yuyuko.Script
             // because this runs at spawn time.
             IDrawable result = new ScriptableSprite(parent, TextureCache.GetTexture(GameContext.Current.Library.Textures[this._sprite]));
 
-            result = this.SetUpDrawable(parent, result);
-            return result;
+            return this.SetUpDrawable(parent, result);
         }
 
         /// <summary>
@@ -312,9 +311,7 @@ namespace Yuyuko.Script
         {
             // Does not go through SetUpDrawable, so "directional" and "blend" have no effect on
             // rectangles.
-            IDrawable result = new SimpleRectangle(this._width, this._height, this._red, this._green, this._blue, this._alpha);
-
-            return result;
+            return new SimpleRectangle(this._width, this._height, this._red, this._green, this._blue, this._alpha);
         }
 
         /// <summary>

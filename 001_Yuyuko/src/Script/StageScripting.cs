@@ -431,7 +431,7 @@ namespace Yuyuko.Script
         /// Reading Health evaluates the generator each time, so a non-constant generator may give a
         /// different value per read.
         /// </summary>
-        public float Health { get { return (float)_health.GetNumber(); } }
+        public float Health { get { return _health.GetNumber(); } }
 
         public EnemyScript() : base() { }
 
@@ -472,8 +472,7 @@ namespace Yuyuko.Script
 
         public override EntityFactory GetFactory()
         {
-            EntityFactory newEnemy = new EnemyFactory(this);
-            return newEnemy;
+            return new EnemyFactory(this);
         }
 
         public void SetHealth(IGenerator health)
@@ -530,7 +529,7 @@ namespace Yuyuko.Script
         {
             if (_type == "sphere")
             {
-                return new CollidableSphere((float)GetNumberParam("radius"),
+                return new CollidableSphere(GetNumberParam("radius"),
                     position);
             }
             return null;

@@ -172,15 +172,15 @@ namespace Yuyuko
                 joystick = Joysticks.OpenJoystick(0);
             }
 
-            // Reserves ids -4 to -1 for joystick direction events. The check on -2 keeps repeated
-            // calls from adding duplicate keys, which would throw.
-            if (!_joystickControlState.ContainsKey(-2))
+            // Reserves the direction ids for joystick direction events. The check on Left keeps
+            // repeated calls from adding duplicate keys, which would throw.
+            if (!_joystickControlState.ContainsKey((int)Controls.Left))
             {
-                _joystickControlState.Add(-4, false);
-                _joystickControlState.Add(-3, false);
+                _joystickControlState.Add((int)Controls.Up, false);
+                _joystickControlState.Add((int)Controls.Down, false);
 
-                _joystickControlState.Add(-2, false);
-                _joystickControlState.Add(-1, false);
+                _joystickControlState.Add((int)Controls.Left, false);
+                _joystickControlState.Add((int)Controls.Right, false);
             }
         }
 
@@ -304,11 +304,11 @@ namespace Yuyuko
                 // which events fire.
                 if (GetControlState(Controls.Left))
                 {
-                    FireControlUp(-2, false, 0);
+                    FireControlUp((int)Controls.Left, false, 0);
                 }
                 if (!GetControlState(Controls.Right))
                 {
-                    FireControlDown(-1, true, 1);
+                    FireControlDown((int)Controls.Right, true, 1);
 
                 }
                 _joystickControlState[(int)Controls.Left] = false;
@@ -320,11 +320,11 @@ namespace Yuyuko
             {
                 if (!GetControlState(Controls.Left))
                 {
-                    FireControlDown(-2, true, 1);
+                    FireControlDown((int)Controls.Left, true, 1);
                 }
                 if (GetControlState(Controls.Right))
                 {
-                    FireControlUp(-1, false, 0);
+                    FireControlUp((int)Controls.Right, false, 0);
                 }
                 _joystickControlState[(int)Controls.Left] = true;
                 SetJoystickControlDegree((int)Controls.Left, 1);
@@ -335,11 +335,11 @@ namespace Yuyuko
             {
                 if (GetControlState(Controls.Left))
                 {
-                    FireControlUp(-2, false, 0);
+                    FireControlUp((int)Controls.Left, false, 0);
                 }
                 if (GetControlState(Controls.Right))
                 {
-                    FireControlUp(-1, false, 0);
+                    FireControlUp((int)Controls.Right, false, 0);
                 }
                 _joystickControlState[(int)Controls.Left] = false;
                 SetJoystickControlDegree((int)Controls.Left, 0);
@@ -352,11 +352,11 @@ namespace Yuyuko
             {
                 if (GetControlState(Controls.Up))
                 {
-                    FireControlUp(-4, false, 0);
+                    FireControlUp((int)Controls.Up, false, 0);
                 }
                 if (!GetControlState(Controls.Down))
                 {
-                    FireControlDown(-3, true, 1);
+                    FireControlDown((int)Controls.Down, true, 1);
 
                 }
                 _joystickControlState[(int)Controls.Up] = false;
@@ -368,11 +368,11 @@ namespace Yuyuko
             {
                 if (!GetControlState(Controls.Up))
                 {
-                    FireControlDown(-4, true, 1);
+                    FireControlDown((int)Controls.Up, true, 1);
                 }
                 if (GetControlState(Controls.Down))
                 {
-                    FireControlUp(-3, false, 0);
+                    FireControlUp((int)Controls.Down, false, 0);
                 }
                 _joystickControlState[(int)Controls.Up] = true;
                 SetJoystickControlDegree((int)Controls.Up, 1);
@@ -383,11 +383,11 @@ namespace Yuyuko
             {
                 if (GetControlState(Controls.Up))
                 {
-                    FireControlUp(-4, false, 0);
+                    FireControlUp((int)Controls.Up, false, 0);
                 }
                 if (GetControlState(Controls.Down))
                 {
-                    FireControlUp(-3, false, 0);
+                    FireControlUp((int)Controls.Down, false, 0);
                 }
                 _joystickControlState[(int)Controls.Down] = false;
                 SetJoystickControlDegree((int)Controls.Down, 0);

@@ -90,7 +90,7 @@ namespace Yuyuko
 		/// Draws the drawable datatype
 		/// </summary>
 		/// <param name="position">position in space to draw</param>
-		/// <param name="time">elapsed time since load in ms</param>
+		/// <param name="time">elapsed time since load in seconds</param>
 		void Draw(Vector position, float duration, float time);
 
 		/// <summary>

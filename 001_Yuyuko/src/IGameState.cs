@@ -171,14 +171,14 @@ namespace Yuyuko
         /// <summary>
         /// Handles the logic for this state
         /// </summary>
-        /// <param name="duration">duration of frame in ms</param>
-        /// <param name="time">timestamp of frame in ms</param>
+        /// <param name="duration">duration of frame in seconds</param>
+        /// <param name="time">timestamp of frame in seconds</param>
         void Logic(float duration, float time);
 
         /// <summary>
         /// Handles the drawing for this state
         /// </summary>
-        /// <param name="time">timestamp of frame in ms</param>
+        /// <param name="time">timestamp of frame in seconds</param>
         void Draw(float duration, float time);
 
         /// <summary>

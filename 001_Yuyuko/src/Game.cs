@@ -140,9 +140,9 @@ namespace Yuyuko
 
                 foreach (XmlNode builtin in root.SelectNodes("./texturecompression"))
                 {
-                    bool tc = false;
-                    if (Boolean.TryParse(builtin.InnerText, out tc))
-                        GameContext.TextureCompression = tc;
+                    bool compression = false;
+                    if (Boolean.TryParse(builtin.InnerText, out compression))
+                        GameContext.TextureCompression = compression;
                 }
 
                 foreach (XmlNode builtin in root.SelectNodes("./bpp"))

@@ -55,10 +55,10 @@ namespace Yuyuko
             {      
                 //Unload Textures
                 List<int> textureIds = new List<int>();
-                foreach (string s in _contextTextures)
+                foreach (string fileName in _contextTextures)
                 {
-                    textureIds.Add(_textures[s].Id);
-                    _textures.Remove(s);
+                    textureIds.Add(_textures[fileName].Id);
+                    _textures.Remove(fileName);
                 }
                 // Texture objects still held elsewhere keep Ids that now refer to deleted GL
                 // textures.

@@ -30,7 +30,7 @@ namespace Yuyuko.Behaviours
             {
                 Parent.RemoveBehaviour(this);
             }
-            else if (_target.Active == true)
+            else if (_target.Active)
             {
                 float enemyAngle = (Parent.Position - _target.Position).Angle;
                 // Target angle points away from the target, so the entity turns to flee.

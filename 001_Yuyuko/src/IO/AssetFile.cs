@@ -271,9 +271,9 @@ namespace Yuyuko.IO
 
         public void PutBitmap(string file, string path)
         {
-            Bitmap b = new Bitmap(string.Format("{0}/{1}", path, file));
-            PutBitmap(b, file, path);
-            b.Dispose();
+            Bitmap bitmap = new Bitmap(string.Format("{0}/{1}", path, file));
+            PutBitmap(bitmap, file, path);
+            bitmap.Dispose();
         }
 
         public void PutBitmap(Bitmap bitmap, string file, string path)
@@ -299,8 +299,8 @@ namespace Yuyuko.IO
 
         public void PutSound(string file, string path)
         {
-            SdlDotNet.Audio.Sound s = new SdlDotNet.Audio.Sound(string.Format("{0}/{1}", path, file));
-            PutSound(s, file, path);
+            SdlDotNet.Audio.Sound sound = new SdlDotNet.Audio.Sound(string.Format("{0}/{1}", path, file));
+            PutSound(sound, file, path);
         }
 
         public void PutSound(SdlDotNet.Audio.Sound sound, string file, string path)
@@ -320,8 +320,8 @@ namespace Yuyuko.IO
 
         public void PutMusic(string file, string path)
         {
-            SdlDotNet.Audio.Music m = new SdlDotNet.Audio.Music(string.Format("{0}/{1}", path, file));
-            PutMusic(m, file, path);
+            SdlDotNet.Audio.Music music = new SdlDotNet.Audio.Music(string.Format("{0}/{1}", path, file));
+            PutMusic(music, file, path);
         }
 
         public void PutMusic(SdlDotNet.Audio.Music music, string file, string path)

@@ -175,9 +175,9 @@ namespace Yuyuko.Script
                 }
                 else if (childNode.Name == "textures")
                 {
-                    foreach (XmlNode texturesNode in childNode.SelectNodes("./texture"))
+                    foreach (XmlNode textureNode in childNode.SelectNodes("./texture"))
                     {
-                        TextureScript textureScript = TextureScript.Load(texturesNode);
+                        TextureScript textureScript = TextureScript.Load(textureNode);
                         // Each texture is stored under its "name" property, mapping to the texture
                         // name; a texture node without a "name" property throws
                         // KeyNotFoundException.

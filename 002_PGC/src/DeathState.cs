@@ -35,9 +35,9 @@ namespace PGC
 
 		public override void ControlDown(int control, bool state, float degree)
 		{
-			// Control 4 skips the wait and pops both states, but leaves the player's position
+			// Button5 (ESC) skips the wait and pops both states, but leaves the player's position
 			// unchanged.
-			if(control == 4){
+			if(control == (int)Controls.Button5){
 				RecordScore();
 				GameState.Current.EndState();
 				GameState.Current.EndState();

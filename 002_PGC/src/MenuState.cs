@@ -82,11 +82,11 @@ namespace PGC
 		
 		public override void ControlDown(int control, bool state, float degree)
 		{
-			// Negative controls are menu directions: -2 and -4 move up, -1 and -3 move down; the
-			// index wraps across the three items.
-			if (control == -2 || control == -4)
+			// The directions move through the menu: Left and Up move up, Right and Down move down;
+			// the index wraps across the three items.
+			if (control == (int)Controls.Left || control == (int)Controls.Up)
 				selectedItem--;
-			else if (control == -1 || control == -3)
+			else if (control == (int)Controls.Right || control == (int)Controls.Down)
 				selectedItem++;
 			
 			if (selectedItem < 0) selectedItem = 2;
@@ -112,7 +112,7 @@ namespace PGC
 			}
 		
 			// Check if they hit the FIRE button
-			if (control == 0)
+			if (control == (int)Controls.Button1)
 			{
 				switch (selectedItem)
 				{

@@ -3,6 +3,7 @@ using System;
 using Yuyuko;
 
 using SdlDotNet.Core;
+using Tao.OpenGl;
 
 using System.Drawing;
 using System.IO;
@@ -81,7 +82,7 @@ namespace PGC
 			};
 			
 			// Set the filtering mode (nearest-neighbour)
-			GameContext.Current.Counters.Add("YYK.TextureFilter", 9728f);
+			GameContext.Current.Counters.Add("YYK.TextureFilter", Gl.GL_NEAREST);
 			
 			// Set the current state
 			GameState.Current = new LoaderState();

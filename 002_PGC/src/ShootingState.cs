@@ -36,30 +36,30 @@ namespace PGC
 		
 		public void DrawHUDStuff (float duration, float time)
 		{
-			// Create a white SimpleRectangle, full opacity
-			SimpleRectangle white = new SimpleRectangle(1,1,1,1,1,1);
+			// A full-opacity rectangle; each panel below gives its own size and colour
+			SimpleRectangle panel = new SimpleRectangle(1,1,1,1,1,1);
 			Rectangle arena = GameContext.Current.Arena;
 			Rectangle screen = GameContext.Current.Screen;
 			
 			// Draw white panels around the arena
 			// TOP
-			white.Draw(Vector.CreateCartesian(0,0), 0, 0, DrawAlignment.TopLeft, arena.Y, screen.Width, 1, 1, 1, 1, DrawBlending.Additive, 0);
+			panel.Draw(Vector.CreateCartesian(0,0), 0, 0, DrawAlignment.TopLeft, arena.Y, screen.Width, 1, 1, 1, 1, DrawBlending.Additive, 0);
 			// RIGHT
-			white.Draw(Vector.CreateCartesian(arena.Right,0), 0, 0, DrawAlignment.TopLeft, screen.Height, screen.Width - arena.Right, 1, 1, 1, 1, DrawBlending.Additive, 0);
+			panel.Draw(Vector.CreateCartesian(arena.Right,0), 0, 0, DrawAlignment.TopLeft, screen.Height, screen.Width - arena.Right, 1, 1, 1, 1, DrawBlending.Additive, 0);
 			// LEFT
-			white.Draw(Vector.CreateCartesian(0,0), 0, 0, DrawAlignment.TopLeft, screen.Height, arena.X, 1, 1, 1, 1, DrawBlending.Additive, 0);
+			panel.Draw(Vector.CreateCartesian(0,0), 0, 0, DrawAlignment.TopLeft, screen.Height, arena.X, 1, 1, 1, 1, DrawBlending.Additive, 0);
 			// BOTTOM
-			white.Draw(Vector.CreateCartesian(0,arena.Bottom), 0, 0, DrawAlignment.TopLeft, screen.Height-arena.Bottom, screen.Width, 1, 1, 1, 1, DrawBlending.Additive, 0);
+			panel.Draw(Vector.CreateCartesian(0,arena.Bottom), 0, 0, DrawAlignment.TopLeft, screen.Height-arena.Bottom, screen.Width, 1, 1, 1, 1, DrawBlending.Additive, 0);
 			
 			// Draw black panels, leaving a one-pixel white border around the arena
 			// TOP
-			white.Draw(Vector.CreateCartesian(0,0), 0, 0, DrawAlignment.TopLeft, arena.Y-1, screen.Width, 0, 0, 0, 1, DrawBlending.Additive, 0);
+			panel.Draw(Vector.CreateCartesian(0,0), 0, 0, DrawAlignment.TopLeft, arena.Y-1, screen.Width, 0, 0, 0, 1, DrawBlending.Additive, 0);
 			// RIGHT
-			white.Draw(Vector.CreateCartesian(arena.Right+1,0), 0, 0, DrawAlignment.TopLeft, screen.Height, screen.Width-arena.Right+1, 0, 0, 0, 1, DrawBlending.Additive, 0);
+			panel.Draw(Vector.CreateCartesian(arena.Right+1,0), 0, 0, DrawAlignment.TopLeft, screen.Height, screen.Width-arena.Right+1, 0, 0, 0, 1, DrawBlending.Additive, 0);
 			// LEFT
-			white.Draw(Vector.CreateCartesian(0,0), 0, 0, DrawAlignment.TopLeft, screen.Height, arena.X-1, 0, 0, 0, 1, DrawBlending.Additive, 0);
+			panel.Draw(Vector.CreateCartesian(0,0), 0, 0, DrawAlignment.TopLeft, screen.Height, arena.X-1, 0, 0, 0, 1, DrawBlending.Additive, 0);
 			// BOTTOM
-			white.Draw(Vector.CreateCartesian(0,arena.Bottom+1), 0, 0, DrawAlignment.TopLeft, screen.Height-arena.Bottom+1, screen.Width, 0, 0, 0, 1, DrawBlending.Additive, 0);
+			panel.Draw(Vector.CreateCartesian(0,arena.Bottom+1), 0, 0, DrawAlignment.TopLeft, screen.Height-arena.Bottom+1, screen.Width, 0, 0, 0, 1, DrawBlending.Additive, 0);
 			
 			// D12 pads to twelve digits; the casts to int truncate fractional scores, and both
 			// counters must already exist or the lookup fails.
@@ -73,7 +73,7 @@ namespace PGC
 			if (player != null) player.ControlDown(control, state, degree);
 			
 			// Handle the ESC key
-			if (control == 4)
+			if (control == (int)Controls.Button5)
 				StartNestedState(new DeathState(0));
 						
 		}

@@ -373,7 +373,7 @@ namespace PGC
                     action.SetParameter("target", target);
                     action.SetParameter("shotcount", count.ToString());
                     action.SetParameter("shotPeriod", interval.ToString(CultureInfo.InvariantCulture));
-                    action.SetParameter("anglePeriod", ((float)angle / (float)(count - 1)).ToString(CultureInfo.InvariantCulture));
+                    action.SetParameter("anglePeriod", ((float)angle / (count - 1)).ToString(CultureInfo.InvariantCulture));
                     action.SetParameter("speed", speed.ToString());
                     action.SetParameter("spreadPeriod", period.ToString(CultureInfo.InvariantCulture));
                     action.SetParameter("bullet", bullet.ToString());
@@ -396,12 +396,12 @@ namespace PGC
                     sounder.Type = "sound";
                     sounder.SetParameter("sound", sfx);
 
-                    var add = new AggregateActionScript();
+                    var fireAndSound = new AggregateActionScript();
 
-                    add.Actions.Add(inner);
-                    add.Actions.Add(sounder);
+                    fireAndSound.Actions.Add(inner);
+                    fireAndSound.Actions.Add(sounder);
 
-                    action.SetParameter("action", add);
+                    action.SetParameter("action", fireAndSound);
 
                     return action;
             }
@@ -442,7 +442,7 @@ namespace PGC
 
             script.Checks.Add(bounds);
 
-            var behave = 0;
+            var highestGrade = 0;
 
             for (var c = grade; c > 0; c --)
             {
@@ -450,9 +450,9 @@ namespace PGC
                 {
                     var value = numbers.GetRange(grade - 2, grade + 1);
 
-                    if (value > behave)
+                    if (value > highestGrade)
                     {
-                        behave = value;
+                        highestGrade = value;
                     }
 
                     var action = GetBulletBehaviour(numbers, text,
@@ -462,7 +462,7 @@ namespace PGC
                 }
             }
 
-            var sprite = GetBulletSprite(numbers, text, radius * 2, behave);
+            var sprite = GetBulletSprite(numbers, text, radius * 2, highestGrade);
 
             script.Sprite = sprite;
 
@@ -606,7 +606,7 @@ namespace PGC
             enemy = (int)Math.Round((enemy + average) / 2);
 
             int x, y;
-            VectorScript acc;
+            VectorScript position;
 
             // Spawns happen 50 pixels past the far edge on the scroll axis, at a random spot along
             // the other axis.
@@ -633,12 +633,12 @@ namespace PGC
                     action.SetParameter("enemy", enemy.ToString());
                     action.SetParameter("count", numbers.GetRange(1, 5).ToString());
 
-                    acc = new VectorScript();
+                    position = new VectorScript();
 
-                    acc.SetParameter("x", x.ToString());
-                    acc.SetParameter("y", y.ToString());
+                    position.SetParameter("x", x.ToString());
+                    position.SetParameter("y", y.ToString());
 
-                    action.SetParameter("position", acc);
+                    action.SetParameter("position", position);
                     action.SetParameter("gap", (numbers.GetRange(5, 20) / 10f).ToString(CultureInfo.InvariantCulture));
 
                     break;
@@ -649,11 +649,11 @@ namespace PGC
                     action.Type = "spawn";
                     action.SetParameter("enemy", enemy.ToString());
 
-                    var sound = numbers.GetNumber(8);
+                    var quipChance = numbers.GetNumber(8);
 
                     // Roughly a quarter of single spawns say a quip, and only when the text has
                     // quips.
-                    if (sound < 2 && text.Quips.Count > 0)
+                    if (quipChance < 2 && text.Quips.Count > 0)
                     {
                         var speak = new ActionScript();
 

@@ -47,8 +47,7 @@ namespace PGC
 			// The loader is flagged finished before the menu handoff, which is made from this
 			// worker thread.
 			notify();
-			FileInfo f = new FileInfo(fileName);
-			string name = Path.GetFileNameWithoutExtension(f.Name);
+			string name = Path.GetFileNameWithoutExtension(fileName);
 			GameState.Current.HandOffState(new MenuState(gen.GetTitleBackground(numbers, text), name));
 		}
 	}

@@ -45,21 +45,21 @@ namespace PGC
 
 		public int GetNumber(int max)
 		{
-			int current = 1;
+			int mask = 1;
 			int number = GetNextBit();
 			// Reads bits until the mask passes 20 times max, and flips every second bit. Example:
 			// max 3 reads 6 bits, mask 63, so a value v becomes round(v * 3 / 63).
 			int top = max * 20;
 			bool inv = false;
-			while(current < top){
-				current = (current << 1) + 1;
+			while(mask < top){
+				mask = (mask << 1) + 1;
 				int next = GetNextBit();
 				if(inv) next = (next + 1) % 2;
 				number = (number << 1) + next;
 				inv = !inv;
 			}
 
-			float scale = max / (float)current;
+			float scale = max / (float)mask;
 			return (int)System.Math.Round(number * scale);
 		}
 

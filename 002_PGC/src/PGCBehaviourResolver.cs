@@ -21,7 +21,7 @@ namespace PGC
 					return ResolveRemoveBullets(script, parent);
 				case "speech":
 					// A speech action with no text shows "...".
-					return new SpeechBehaviour(parent, ((ParameterisedScriptElement)script).GetStringParam("text", "..."));
+					return new SpeechBehaviour(parent, script.GetStringParam("text", "..."));
 			}
 			
 			// No defined behaviour, so return null
@@ -30,15 +30,14 @@ namespace PGC
 		
 		private Behaviour ResolveDamagePlayer(ActionScript script, Entity parent)
 		{
-			// The script must be a ParameterisedScriptElement or the cast throws.
-			float damage = ((ParameterisedScriptElement)script).GetNumberParam("damage");
+			float damage = script.GetNumberParam("damage");
 			
 			return new DamagePlayerBehaviour(parent, damage);
 		}
 		
 		private Behaviour ResolveDamageEnemies(ActionScript script, Entity parent)
 		{
-			float damage = ((ParameterisedScriptElement)script).GetNumberParam("damage");
+			float damage = script.GetNumberParam("damage");
 			
 			return new DamageEnemiesBehaviour(parent, damage);
 		}
@@ -94,12 +93,12 @@ class DamageEnemiesBehaviour : Behaviour
 	{
 		if(Parent is ICollidable)
 		{
-			foreach (Entity i in GameState.Current.EnemyList)
+			foreach (Entity enemy in GameState.Current.EnemyList)
 			{
-				if (i is ICollidable && i is IDamageable && (i as ICollidable).InnerCollidable.Collide((Parent as ICollidable).InnerCollidable))
+				if (enemy is ICollidable && enemy is IDamageable && (enemy as ICollidable).InnerCollidable.Collide((Parent as ICollidable).InnerCollidable))
 				{
 					// Damage enemy
-					(i as IDamageable).Damage(_damage * duration);
+					(enemy as IDamageable).Damage(_damage * duration);
 				}
 			}
 		}
@@ -120,14 +119,14 @@ class RemoveBulletsBehaviour : Behaviour
 	{
 		if(Parent is ICollidable)
 		{
-			foreach (Entity i in GameState.Current.BulletList)
+			foreach (Entity bullet in GameState.Current.BulletList)
 			{
 				// Entities are removed while the bullet list is enumerated, so this relies on
 				// RemoveEntity not changing that list at once.
-				if (i is ICollidable && (i as ICollidable).InnerCollidable.Collide((Parent as ICollidable).InnerCollidable))
+				if (bullet is ICollidable && (bullet as ICollidable).InnerCollidable.Collide((Parent as ICollidable).InnerCollidable))
 				{
 					// Remove bullet
-					GameState.Current.RemoveEntity(i);
+					GameState.Current.RemoveEntity(bullet);
 				}
 			}
 		}

@@ -21,7 +21,7 @@ namespace PGC
 
 			// There are tiles 0 to 3. Draws of 4 to 6 fold to tile 0, so plain tile 0 is the most
 			// common.
-			Sprite[] bgTyles = new Sprite[]{
+			Sprite[] bgTiles = new Sprite[]{
 				new Sprite("./default/bg-r-0.png"),
 				new Sprite("./default/bg-r-1.png"),
 				new Sprite("./default/bg-r-2.png"),
@@ -31,7 +31,7 @@ namespace PGC
 			for(int i = numbers.GetRange(200, 400); i > 0; i--){
 				int t = numbers.GetRange(1, 6);
 				if(t > 3) t = 0;
-				_bg.AddTile(bgTyles[t]);
+				_bg.AddTile(bgTiles[t]);
 			}
 
 			_clouds1 = new HorizontalScrollingBackground(true);

@@ -62,38 +62,35 @@ namespace PGC
 			bool found = false;
 			
 			System.Text.StringBuilder currentString = new System.Text.StringBuilder();
-			System.Text.StringBuilder oldValue = new System.Text.StringBuilder();
 			
 			// Sentence ends are only recorded while inside quotes; a quote toggles the mode, so an
 			// unbalanced quote flips inside and outside for the rest of the text.
 			char[] split = new char[] {'"', '.', '?', '!'};
 			
-			foreach(char i in input)
+			foreach(char c in input)
 			{
-				oldValue.Append(i);
-				
 				// Quote marks themselves never enter the collected text, but a comma-only run is
 				// kept until a terminator.
-				if (found && i != '"')
-					currentString.Append(i);
+				if (found && c != '"')
+					currentString.Append(c);
 					
 				// Split at either a ", . , ! or ?
-				if (Array.Exists(split, delegate(char j) { return (i == j); }))
+				if (Array.Exists(split, delegate(char mark) { return (c == mark); }))
 				{
 					// If we've found a dialogue string, store it appropriately
 					if (found)
 					{
-						if (i == '?')
+						if (c == '?')
 						{
 							_questions.Add(currentString.ToString().Trim());
 							currentString = new System.Text.StringBuilder();
 						}
-						else if (i == '!')
+						else if (c == '!')
 						{
 							_exclamations.Add(currentString.ToString().Trim());
 							currentString = new System.Text.StringBuilder();
 						}
-						else if (i == '.')
+						else if (c == '.')
 						{
 							_dialogue.Add(currentString.ToString().Trim());
 							currentString = new System.Text.StringBuilder();
@@ -101,23 +98,23 @@ namespace PGC
 					}
 				
 					// If it's a " character, toggle our find mode
-					if (i == '"')
+					if (c == '"')
 						found = !found;
 				}
 			}
 			
 			// Quips are exclamations then statements, each at most 160 characters; questions are
 			// never quips.
-			foreach (string i in _exclamations)
+			foreach (string line in _exclamations)
 			{
-				if (i.Length <= 160)
-					_quips.Add(i);
+				if (line.Length <= 160)
+					_quips.Add(line);
 			}
 			
-			foreach (string i in _dialogue)
+			foreach (string line in _dialogue)
 			{
-				if (i.Length <= 160)
-					_quips.Add(i);
+				if (line.Length <= 160)
+					_quips.Add(line);
 			}
 		}
 		

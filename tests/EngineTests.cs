@@ -105,7 +105,7 @@ namespace Tests
             {
                 var root = new Counting();
                 GameState.Current = root;
-                var nested = new NestedGameState { };
+                var nested = new NestedGameState();
                 root.StartNestedState(nested);
                 Assert.Same(nested, GameState.Current);
                 Assert.Same(root, nested.Parent);

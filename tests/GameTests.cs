@@ -19,7 +19,7 @@ namespace Tests
     /// </summary>
     public class GameTests
     {
-        private const int Up = 273, Down = 274, Right = 275, Left = 276, Fire = 122, Escape = 27, F1 = 282;
+        private const int Up = 273, Down = 274, Right = 275, Left = 276, Fire = 122, Escape = 27, F1 = (int)SdlDotNet.Input.Key.F1;
 
         /// <summary>Makes a game from the story through the loader, and waits for its menu.</summary>
         private static void Generate(string story = "./source/The Raven.txt")

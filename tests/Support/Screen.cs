@@ -116,13 +116,13 @@ namespace Tests
         {
             Run(() =>
             {
-                var context = Yuyuko.GameContext.Current;
-                var state = Yuyuko.GameState.Current;
+                var context = GameContext.Current;
+                var state = GameState.Current;
                 try { action(); }
                 finally
                 {
-                    Yuyuko.GameContext.Current = context;
-                    Yuyuko.GameState.Current = state;
+                    GameContext.Current = context;
+                    GameState.Current = state;
                 }
             });
         }
